@@ -1,0 +1,178 @@
+namespace Sysavik.NetViewer.Plugins.Ext;
+
+using Sysavik.NetViewer.Plugins.API;
+
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Text;
+using System.Threading;
+
+public class ExternalScanner : DnsScanner
+{
+    private const int TimeoutError = 20;
+    private const int ErroneousExitCodeError = 50001;
+    private const int FailedToExecuteError = 50004;
+
+    private readonly ExternalOptions options;
+
+    public ExternalScanner(
+        string address,
+        Login login,
+        Dictionary<string, string> attributes,
+        ExternalOptions options,
+        ScanCompletedCallback callback,
+        object userObject) : base(address, login, attributes, options, callback, userObject)
+    {
+        this.options = options;
+    }
+
+    public override void BeginScan()
+    {
+        // The address is resolved only when the arguments hold an IP macro; otherwise the process
+        // runs with no address.
+        if (ScannerUtils.ContainsIPMacro(this.options.Arguments))
+            base.BeginScan();
+        else
+            QueueProcess(null);
+    }
+
+    protected override void OnAddressResolved(IPAddress[] ipAddresses)
+    {
+        // Only the first resolved address is passed on.
+        QueueProcess(ipAddresses[0]);
+    }
+
+    private void QueueProcess(IPAddress ipAddress)
+    {
+        try
+        {
+            ThreadPool.QueueUserWorkItem(ExecuteProcess, ipAddress);
+        }
+        catch (Exception ex)
+        {
+            this.OnError(0, ex);
+        }
+    }
+
+    private void ExecuteProcess(object state)
+    {
+        try
+        {
+            string file = ExternalPluginUtils.ExpandEnvironmentVariables(options.File);
+
+            string arguments = ScannerUtils.ReplaceMacros(options.Arguments, this.Address, this.Login, this.Attributes);
+            arguments = ExternalPluginUtils.ExpandEnvironmentVariables(arguments);
+
+            using (var process = new Process())
+            {
+                process.StartInfo.FileName = file;
+                process.StartInfo.Arguments = arguments;
+                process.StartInfo.ErrorDialog = false;
+                process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                process.StartInfo.CreateNoWindow = true;
+                process.StartInfo.UseShellExecute = false;
+
+                if (this.options.ExtractValue)
+                {
+                    process.StartInfo.RedirectStandardOutput = true;
+                    process.StartInfo.RedirectStandardError = true;
+                    // Throws for an unknown encoding name, which the outer catch reports as a
+                    // failure to execute.
+                    var encoding = Encoding.GetEncoding(this.options.Encoding);
+                    process.StartInfo.StandardOutputEncoding = encoding;
+                    process.StartInfo.StandardErrorEncoding = encoding;
+                }
+
+                var sw = Stopwatch.StartNew();
+                process.Start();
+
+                // TimeoutSec * 1000 gives milliseconds, e.g. 5 s gives 5000 ms.
+                if (!process.WaitForExit(this.options.TimeoutSec * 1000))
+                {
+                    string content;
+                    string details;
+
+                    // A hung process keeps its streams open, so on timeout ReadToEnd here can
+                    // block until the process ends.
+                    if (this.options.ExtractValue)
+                        ReadConsole(process, out content, out details);
+                    else
+                        details = "";
+
+                    // Kill can throw if the process has exited in the meantime; that is ignored so
+                    // the timeout is still reported.
+                    try
+                    {
+                        process.Kill();
+                    }
+                    catch
+                    {
+                    }
+
+                    OnError(TimeoutError, details);
+                    return;
+                }
+
+                sw.Stop();
+                long elapsedMilliseconds = sw.ElapsedMilliseconds;
+                // The exit code is read after the wait but before output is read; output is read
+                // only when value extraction is on.
+                int exitCode = process.ExitCode;
+                string content2;
+                string details2;
+
+                if (this.options.ExtractValue)
+                {
+                    ReadConsole(process, out content2, out details2);
+                }
+                else
+                {
+                    content2 = "";
+                    details2 = $"Command completed in {elapsedMilliseconds} ms, exit code: {exitCode}";
+                }
+
+                // The range is checked before success, so a matching exit code is reported as an
+                // error even when a value was read.
+                if (options.InactiveByExitCode && ScannerUtils.Between(exitCode, options.InactiveMinExitCode, options.InactiveMaxExitCode))
+                {
+                    OnError(ErroneousExitCodeError, details2);
+                }
+                else
+                {
+                    if (this.options.ExtractValue)
+                        OnCompleted(content2, details2);
+                    else
+                        OnSucceeded(elapsedMilliseconds, details2);
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            OnError(FailedToExecuteError, ex);
+        }
+    }
+
+    /// <summary>
+    /// Standard output is read to its end before standard error; a process that fills the error
+    /// pipe first can stall until it exits.
+    /// </summary>
+    private void ReadConsole(Process p, out string content, out string details)
+    {
+        // Details hold the trimmed output followed by the trimmed error text, split by a newline
+        // only when both are present.
+        content = p.StandardOutput.ReadToEnd().Trim();
+        details = content;
+
+        string error = p.StandardError.ReadToEnd().Trim();
+
+        if (!string.IsNullOrEmpty(error))
+        {
+            if (!string.IsNullOrEmpty(details))
+                details += "\n";
+
+            details += error;
+        }
+    }
+}

@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using Sysavik.NetViewer.Utils;
+using Sysavik.Utils.Snmp;
+using Sysavik.Utils.Snmp.Messages;
+
+namespace Sysavik.NetViewer.Plugins.SNMP
+{
+	public class SnmpTrapResult
+	{
+		public readonly IPAddress RemoteIP;
+		
+		public readonly int LocalPort;
+		
+		public readonly string Oid;
+		
+		public readonly object Value;
+		
+		public readonly string Details;
+		
+	
+		public SnmpTrapResult(IPAddress remoteIp, int localPort, string oid, object value, string details)
+		{
+			RemoteIP = remoteIp;
+			LocalPort = localPort;
+			Oid = oid;
+			Value = value;
+			Details = details;
+		}
+	}
+	
+	
+	public class SnmpTrapServer
+	{
+		readonly int _port;
+		
+		volatile Socket _static;
+		
+		readonly ConcurrentDictionary<IPAddress, HashSet<string>> _entries = new ConcurrentDictionary<IPAddress, HashSet<string>>();
+		
+		readonly byte[] _buffer = new byte[65536];
+		
+		readonly List<SnmpTrapResult> _results = new List<SnmpTrapResult>();
+		
+
+		public SnmpTrapServer(IPEndPoint localPoint)
+		{
+			_port = localPoint.Port;
+			_static = new Socket(localPoint.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
+			try
+			{
+				_static.Bind(localPoint);
+				BeginReceive();
+			}
+			catch
+			{
+				_static.Dispose();
+				throw;
+			}
+		}
+		
+		
+		public void Add(IPAddress ip, string oid)
+		{
+			_entries.AddOrUpdate(ip, 
+			                     delegate(IPAddress arg)
+			                     {
+			                     	var hashset = new HashSet<string>();
+			                     	hashset.Add(oid);
+			                     	return hashset;
+			                     },
+			                     delegate(IPAddress ea, HashSet<string> hashset)
+			                     {
+			                     	hashset.Add(oid);
+			                     	return hashset;
+			                     });
+		}
+		
+		
+		void BeginReceive()
+		{
+			var current = _static;
+			if (current == null)
+				return;
+			
+			EndPoint point = current.LocalEndPoint;
+			current.BeginReceiveFrom(_buffer, 
+			                         0, 
+			                         _buffer.Length, 
+			                         SocketFlags.None,
+			                         ref point,
+			                         ReceiveCallback,
+			                         null);
+		}
+		
+		
+		void ReceiveCallback(IAsyncResult ar)
+		{
+			EndPoint remote;
+			int size;
+			
+			var current = _static;
+			if (current == null)
+				return;
+			
+			try
+			{
+				remote = current.LocalEndPoint;
+				size = current.EndReceiveFrom(ar, ref remote);
+				var ipAddress = ((IPEndPoint)remote).Address;
+				HashSet<string> hashset;
+				if (_entries.TryGetValue(ipAddress, out hashset))
+				{
+					var message = CreateMessage(size);
+					foreach (var variable in message.Pdu.Variables)
+					{
+						var id = variable.Id.ToString();
+						if (hashset.Contains(id))
+						{
+							AddResult(ipAddress, _port, id, variable.Value, message.Pdu.Variables);
+						}
+					}
+				}
+			}
+			catch
+			{
+			}
+			try
+			{
+				BeginReceive();
+			}
+			catch
+			{
+			}
+		}
+		
+		
+		SnmpMessage CreateMessage(int size)
+		{
+	        int num = SnmpMessage.TypeCode(_buffer, size);
+	        SnmpMessage data;
+	        if (num == 0)
+	        {
+	            data = new SnmpV1TrapMessage();
+	            data.Decode(_buffer, size);
+	            return data;
+	        }
+	        if (num == 1)
+	        {
+	            data = new SnmpV2Message();
+	            data.Decode(_buffer, size);
+	            if (data.Pdu.Type == PduType.V2Trap)
+	            {
+	                return data;
+	            }
+	        }
+	        return null;
+		}
+		
+		
+		public void Close()
+		{
+			Socket current = _static;
+			if (current == null)
+				return;
+			
+			_static = null;
+			
+			try
+			{
+				current.Close();
+			}
+			catch
+			{
+			}
+			
+			try
+			{
+				current.Dispose();
+			}
+			catch
+			{
+			}
+			
+			_entries.Clear();
+		}
+		
+		
+		void AddResult(IPAddress remoteIp, int localPort, string oid, ISnmpVariable value, VariableList list)
+		{
+			object value2;
+			if (value is ArbitraryInt)
+			{
+				value2 = ((ArbitraryInt)value).Value;
+			}
+			else if (value is ArbitraryLong)
+			{
+				value2 = ((ArbitraryLong)value).GetValue();
+			}
+			else if (value is AsnObjectId)
+			{
+				value2 = ((AsnObjectId)value).Value;
+			}
+			else
+			{
+				value2 = value;
+			}
+
+			var stringBuilder = new StringBuilder();
+			foreach (Variable variable in list)
+			{
+				stringBuilder.AppendLine();
+				stringBuilder.Append("OID: ");
+				stringBuilder.Append(variable.Id);
+				stringBuilder.Append(" Value: ");
+				stringBuilder.Append(variable.Value);
+			}
+			var details = stringBuilder.ToString();
+			var item = new SnmpTrapResult(remoteIp, localPort, oid, value2, details);
+			lock (_results)
+			{
+				_results.Add(item);
+			}
+		}
+		
+		
+		public void PopResults(List<SnmpTrapResult> list)
+		{
+			lock (_results)
+			{
+				list.AddRange(_results);
+				_results.Clear();
+			}
+		}
+	}
+	
+	
+	public class SnmpTrapSouce
+	{
+		
+		public readonly IPAddress IPAddress;
+		
+		public readonly int Port;
+		
+		public readonly string Oid;
+		
+		public SnmpTrapSouce(IPAddress ipAddress, int port, string oid)
+		{
+			this.IPAddress = ipAddress;
+			this.Port = port;
+			this.Oid = oid;
+		}
+	}
+}
