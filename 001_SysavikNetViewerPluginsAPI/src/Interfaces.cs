@@ -13,6 +13,7 @@ namespace Sysavik.NetViewer.Plugins.API
         int GetIntDef(string name, int def);
         long GetLongDef(string name, long def);
         decimal GetDecimalDef(string name, decimal def);
+        double GetDoubleDef(string name, double def);
         bool GetBoolDef(string name, bool def);
         string GetStringDef(string name, string def);
         /// <summary>
@@ -29,6 +30,7 @@ namespace Sysavik.NetViewer.Plugins.API
         void SetInt(string name, int value);
         void SetLong(string name, long value);
         void SetDecimal(string name, decimal value);
+        void SetDouble(string name, double value);
         void SetBool(string name, bool value);
         void SetString(string name, string value);
         /// <summary>

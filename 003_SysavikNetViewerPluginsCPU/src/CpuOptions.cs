@@ -13,7 +13,7 @@ namespace Sysavik.NetViewer.Plugins.CPU
         public CpuPeriod Period { get; set; }
 
         protected override MeasurementUnit DefaultUnit => MeasurementUnit.Percent;
-        protected override ScannerOperation DefaultOperation => ScannerOperation.LowerOrEqual;
+        protected override ScannerOperation DefaultOperation => ScannerOperation.Average;
 
         public CpuOptions(IOptionsLoader loader)
             : base(loader)

@@ -44,7 +44,7 @@ namespace Sysavik.NetViewer.Plugins.Dns
 
                     if (IPAddress.TryParse(Host, out var ipAddress))
                     {
-                        Dns.BeginGetHostEntry(ipAddress, GetHostEntryCallback, null);
+                        System.Net.Dns.BeginGetHostEntry(ipAddress, GetHostEntryCallback, null);
                     }
                     else
                     {
@@ -71,7 +71,7 @@ namespace Sysavik.NetViewer.Plugins.Dns
                 // exception is observed, then dropped without a second report.
                 if (stopwatch == null)
                 {
-                    try { Dns.EndGetHostEntry(res); } catch { }
+                    try { System.Net.Dns.EndGetHostEntry(res); } catch { }
                     return;
                 }
 
@@ -82,7 +82,7 @@ namespace Sysavik.NetViewer.Plugins.Dns
                     stopwatch.Stop();
                     var milliseconds = stopwatch.ElapsedMilliseconds;
 
-                    var hostEntryInfo = Dns.EndGetHostEntry(res);
+                    var hostEntryInfo = System.Net.Dns.EndGetHostEntry(res);
 
                     var info = new StringBuilder();
                     info.Append(string.Format("Address resolved in {0} ms", milliseconds));

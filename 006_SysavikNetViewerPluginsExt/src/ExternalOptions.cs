@@ -15,7 +15,7 @@ public class ExternalOptions : ScannerOptions
     public int InactiveMaxExitCode { get; set; }
     public string Encoding { get; set; }
 
-    protected override MeasurementUnit DefaultUnit => MeasurementUnit.External;
+    protected override MeasurementUnit DefaultUnit => MeasurementUnit.MSec;
 
     public ExternalOptions(IOptionsLoader loader)
         : base(loader)

@@ -116,9 +116,9 @@ public partial class ExternalPluginEditor : UserControl, IPluginEditor
     {
         // Restore measure unit according to index
         if (this.edMeasure.SelectedIndex == 0)
-            ValuePluginEditor.Unit = MeasurementUnit.External;
+            ValuePluginEditor.Unit = MeasurementUnit.MSec;
         else
-            ValuePluginEditor.Unit = MeasurementUnit.Number;
+            ValuePluginEditor.Unit = MeasurementUnit.None;
 
         ValuePluginEditor.Multiplier = 1M;
 

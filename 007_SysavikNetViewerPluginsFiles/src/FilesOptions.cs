@@ -25,12 +25,12 @@ namespace Sysavik.NetViewer.Plugins.Files
             else if (s == "speed")
             {
                 Measure = FilesMeasureType.ReadSpeed;
-                Unit = MeasurementUnit.BytesPerSecond;
+                Unit = MeasurementUnit.BytesPerSec;
             }
             else
             {
                 Measure = FilesMeasureType.Count;
-                Unit = MeasurementUnit.Count;
+                Unit = MeasurementUnit.Pieces;
             }
             Mask = loader.GetStringDef("Mask", "");
             NotOlderDays = loader.GetIntDef("NotOlderDays", 0);

@@ -51,9 +51,9 @@ namespace Sysavik.NetViewer.Plugins.Mail
         {
             // The key depends on the unit. Item mode reports message counts, with Min choosing the
             // "new messages" key. Every other unit reports response time.
-            if (options.Unit == MeasurementUnit.Item)
+            if (options.Unit == MeasurementUnit.Pieces)
             {
-                if (options.Measure == MeasureType.Min)
+                if (options.Measure == MeasureType.Delta)
                     return "NumberOfNewMessages";
                 else
                     return "NumberOfMessages";
@@ -348,7 +348,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
 
             // In Item mode, a count of -1 means the protocol gave no count. SMTP never sets a
             // count, so it always takes the error branch in this mode.
-            if (options.Unit == MeasurementUnit.Item)
+            if (options.Unit == MeasurementUnit.Pieces)
             {
                 if (messageCount >= 0)
                     OnSucceeded(messageCount, result);

@@ -15,9 +15,9 @@ namespace Sysavik.NetViewer.Plugins.Memory
             set;
         }
 
-        protected override MeasurementUnit DefaultUnit => MeasurementUnit.KB;
+        protected override MeasurementUnit DefaultUnit => MeasurementUnit.KBytes;
 
-        protected override ScannerOperation DefaultOperation => ScannerOperation.LessThan;
+        protected override ScannerOperation DefaultOperation => ScannerOperation.First;
 
         public MemoryOptions(IOptionsLoader loader) : base(loader)
         { 

@@ -14,9 +14,9 @@ namespace Sysavik.NetViewer.Plugins.Service
 
         #region Protected Properties
 
-        protected override MeasurementUnit DefaultUnit => MeasurementUnit.Text;
+        protected override MeasurementUnit DefaultUnit => MeasurementUnit.None;
 
-        protected override ScannerOperation DefaultOperation => ScannerOperation.Equals;
+        protected override ScannerOperation DefaultOperation => ScannerOperation.First;
 
         #endregion Protected Properties
 

@@ -225,7 +225,7 @@ namespace Sysavik.NetViewer.Plugins.SNMP
         {
             get
             {
-                return MeasurementUnit.TimeSpan;
+                return MeasurementUnit.TenMSec;
             }
         }
     };

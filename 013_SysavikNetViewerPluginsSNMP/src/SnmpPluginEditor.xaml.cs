@@ -166,14 +166,14 @@ namespace Sysavik.NetViewer.Plugins.SNMP
                 this.edOID.Text = oidInfo.OID;
                 if (String.Equals("TimeTicks", oidInfo.Type, StringComparison.OrdinalIgnoreCase))
                 {
-                    this.Unit = MeasurementUnit.TimeSpan;
+                    this.Unit = MeasurementUnit.TenMSec;
                     this.Multiplier = 1;
                 }
                 else
                 {
-                    if (this.Unit == MeasurementUnit.TimeSpan)
+                    if (this.Unit == MeasurementUnit.TenMSec)
                     {
-                        this.Unit = MeasurementUnit.Value;
+                        this.Unit = MeasurementUnit.None;
                     }
                 }
             }

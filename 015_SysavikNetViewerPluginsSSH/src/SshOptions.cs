@@ -15,7 +15,7 @@ public class SshOptions : ScannerOptions
 
     public string? Encoding { get; set; }
 
-    protected override MeasurementUnit DefaultUnit => MeasurementUnit.Seconds;
+    protected override MeasurementUnit DefaultUnit => MeasurementUnit.MSec;
 
     public SshOptions(IOptionsLoader loader)
         : base(loader)

@@ -88,9 +88,9 @@ namespace Sysavik.NetViewer.Plugins.SSH
             // Changing the measure resets the unit and sets the multiplier back to 1. A scaling
             // chosen for one mode is not carried into the other.
             if (edMeasure.SelectedIndex == 0)
-                ValuePluginEditor.Unit = MeasurementUnit.Milliseconds;
+                ValuePluginEditor.Unit = MeasurementUnit.MSec;
             else
-                ValuePluginEditor.Unit = MeasurementUnit.Value;
+                ValuePluginEditor.Unit = MeasurementUnit.None;
             ValuePluginEditor.Multiplier = 1;
 
             UpdateState();

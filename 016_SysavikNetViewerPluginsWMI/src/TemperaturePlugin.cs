@@ -12,7 +12,7 @@ namespace Sysavik.NetViewer.Plugins.WMI {
         }
 
         protected override ScannerOperation DefaultOperation {
-            get { return ScannerOperation.LIST; }
+            get { return ScannerOperation.Maximum; }
         }
     }
 

@@ -23,7 +23,7 @@ namespace Sysavik.NetViewer.Plugins.Web
         public AuthorizationType Authorization { get; set; }
         public UriMeasureType Measure { get; set; }
 
-        protected override MeasurementUnit DefaultUnit => MeasurementUnit.Milliseconds;
+        protected override MeasurementUnit DefaultUnit => MeasurementUnit.MSec;
 
         public bool UseProxy { get; set; }
         public bool ValidateCertificate { get; set; } = true;

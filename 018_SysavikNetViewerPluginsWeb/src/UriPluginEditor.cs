@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Automation;
@@ -102,16 +103,21 @@ namespace Sysavik.NetViewer.Plugins.Web
         private void edMeasure_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (Measure == UriMeasureType.ConnectionTime)
-                ValuePluginEditor.Unit = MeasurementUnit.Microsecond;
+                ValuePluginEditor.Unit = MeasurementUnit.MSec;
             else if (Measure == UriMeasureType.ContentLength)
-                ValuePluginEditor.Unit = MeasurementUnit.Byte;
+                ValuePluginEditor.Unit = MeasurementUnit.Bytes;
             else
-                ValuePluginEditor.Unit = MeasurementUnit.Unit;
+                ValuePluginEditor.Unit = MeasurementUnit.None;
             // Reset so a scale chosen for the previous measure does not carry over to the new
             // unit.
             ValuePluginEditor.Multiplier = 1;
             UpdateState();
         }
+
+        /// <summary>
+        /// The ValuePluginEditor that the host shows beside this editor in the same panel.
+        /// </summary>
+        private ValuePluginEditor ValuePluginEditor => ((Panel)Parent).Children.OfType<ValuePluginEditor>().FirstOrDefault();
 
         private void UpdateState()
         {

@@ -24,8 +24,8 @@ namespace Sysavik.NetViewer.Plugins.DriveFreeSpace
             }
         }
 
-        protected override MeasurementUnit DefaultUnit => MeasurementUnit.Mb;
+        protected override MeasurementUnit DefaultUnit => MeasurementUnit.MBytes;
 
-        protected override ScannerOperation DefaultOperation => ScannerOperation.Single;
+        protected override ScannerOperation DefaultOperation => ScannerOperation.Minimum;
     }
 }

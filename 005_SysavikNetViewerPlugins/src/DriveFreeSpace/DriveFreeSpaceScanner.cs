@@ -126,7 +126,7 @@ namespace Sysavik.NetViewer.Plugins.DriveFreeSpace
 
             // Example: 1073741824 bytes becomes 1024 in megabyte mode; other units keep the base
             // value.
-            if (options.Unit == MeasurementUnit.Mb)
+            if (options.Unit == MeasurementUnit.MBytes)
             {
                 longValue = (long)Math.Round(longValue / (1024.0 * 1024.0));
             }

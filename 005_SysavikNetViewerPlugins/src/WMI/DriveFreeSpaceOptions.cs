@@ -10,7 +10,7 @@ namespace Sysavik.NetViewer.Plugins.WMI
 		{
 			get
 			{
-				return MeasurementUnit.MegaBytes;
+				return MeasurementUnit.MBytes;
 			}
 		}
 
