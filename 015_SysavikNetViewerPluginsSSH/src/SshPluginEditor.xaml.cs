@@ -1,6 +1,7 @@
 using Sysavik.NetViewer.Plugins.API;
 using Microsoft.Win32;
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -95,6 +96,11 @@ namespace Sysavik.NetViewer.Plugins.SSH
 
             UpdateState();
         }
+
+        /// <summary>
+        /// The ValuePluginEditor that the host shows beside this editor in the same panel.
+        /// </summary>
+        private ValuePluginEditor ValuePluginEditor => ((Panel)Parent).Children.OfType<ValuePluginEditor>().FirstOrDefault();
 
         /// <summary>
         /// Key controls are enabled only for key authentication. Prefix, encoding and the value
