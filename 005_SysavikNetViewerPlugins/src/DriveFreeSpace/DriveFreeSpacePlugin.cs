@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using Sysavik.NetViewer.Plugins.API;
+using Sysavik.NetViewer.Plugins.WMI;
 
 namespace Sysavik.NetViewer.Plugins.DriveFreeSpace
 {

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using Sysavik.NetViewer.Plugins.API;
+using Sysavik.NetViewer.Plugins.DriveFreeSpace;
 
 namespace Sysavik.NetViewer.Plugins.WMI
 {
