@@ -100,7 +100,7 @@ namespace Sysavik.NetViewer.Tests
             Assert.Equal(ResultState.Inactive, missing.State);
             Assert.Contains("404", missing.Details);
 
-            Assert.Equal(23, Start.Run("URI", url, "Measure=value", "ValuePrefix=Temp:").ErrorCode);
+            Assert.Equal(27, Start.Run("URI", url, "Measure=value", "ValuePrefix=Temp:").ErrorCode);
         }
 
         [Fact]

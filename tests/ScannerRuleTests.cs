@@ -43,7 +43,7 @@ namespace Sysavik.NetViewer.Tests
             Assert.Equal(42, Complete("cpu: 10 load: 42 x", "ValuePrefix=load:").LongValue);
             Assert.Equal(-7, Complete("temp -7 C").LongValue);
             Assert.Equal(366, Complete("t=36.6", "ValuePrefix=t=", "Multiplier=10").LongValue);
-            Assert.Equal(23, Complete("no number here", "ValuePrefix=load:").ErrorCode);
+            Assert.Equal(27, Complete("no number here", "ValuePrefix=load:").ErrorCode);
         }
 
         [Fact]
@@ -57,7 +57,7 @@ namespace Sysavik.NetViewer.Tests
             Assert.Equal(15, Complete(values, "Operation=Summary").LongValue);
             Assert.Equal(5, Complete(values, "Operation=Average").LongValue);
             Assert.Equal("Running", Complete(new List<object> { "Running" }).StringValue);
-            Assert.Equal(23, Complete(new List<object>()).ErrorCode);
+            Assert.Equal(27, Complete(new List<object>()).ErrorCode);
         }
 
         [Fact]

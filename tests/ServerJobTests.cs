@@ -26,7 +26,7 @@ namespace Sysavik.NetViewer.Tests
         public void PostgreSqlScalarNullAndFailingQuery()
         {
             Assert.Equal(5, Sql("DbType=PostgreSQL", "Database=netviewer", "Query=select 5").LongValue);
-            Assert.Equal(23, Sql("DbType=PostgreSQL", "Database=netviewer", "Query=select null").ErrorCode);
+            Assert.Equal(27, Sql("DbType=PostgreSQL", "Database=netviewer", "Query=select null").ErrorCode);
             var failed = Sql("DbType=PostgreSQL", "Database=netviewer", "Query=select * from no_such_table");
             Assert.Equal(ResultState.Inactive, failed.State);
             Assert.Contains("no_such_table", failed.Details);

@@ -34,7 +34,7 @@ namespace Sysavik.NetViewer.Tests
 
             var percent = Start.Run("DriveFreeSpace", "localhost", "Drives=c:", "Unit=Percent");
             Assert.Equal((long)Math.Round(100.0 * root.AvailableFreeSpace / root.TotalSize), percent.LongValue, 1.0);
-            Assert.Equal(23, Start.Run("DriveFreeSpace", "localhost", "Drives=Z").ErrorCode);
+            Assert.Equal(27, Start.Run("DriveFreeSpace", "localhost", "Drives=Z").ErrorCode);
         }
 
         [Fact]
@@ -67,7 +67,7 @@ namespace Sysavik.NetViewer.Tests
             if (Directory.Exists("/sys/class/thermal") && Directory.GetDirectories("/sys/class/thermal", "thermal_zone*").Length > 0)
                 Assert.Equal(ResultState.Active, result.State);
             else
-                Assert.Equal(23, result.ErrorCode);
+                Assert.Equal(27, result.ErrorCode);
         }
 
         private sealed class Drives : DriveFreeSpaceScanner

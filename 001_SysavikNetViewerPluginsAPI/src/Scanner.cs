@@ -214,6 +214,6 @@ namespace Sysavik.NetViewer.Plugins.API {
         Timeout = 20,
         EmptyAddress = 21,
         InvalidAddress = 22,
-        ValueNotFound = 23,
+        ValueNotFound = 27,
     }
 }
