@@ -458,8 +458,8 @@ namespace Sysavik.NetViewer.Plugins.Mail
                 MailAddress from = new System.Net.Mail.MailAddress(options.FromEMail, options.FromName);
                 MailAddress dest = new System.Net.Mail.MailAddress(options.DestEMail, options.DestName);
 
-                SendCommandSMTP("MAIL From: " + from);
-                SendCommandSMTP("RCPT To: " + dest);
+                SendCommandSMTP("MAIL From: <" + from.Address + ">");
+                SendCommandSMTP("RCPT To: <" + dest.Address + ">");
                 SendCommandSMTP("DATA");
                 // The message body is sent as one command ending in the lone "." line that closes
                 // DATA. Its reply should be the 250 that confirms acceptance.
@@ -485,11 +485,13 @@ namespace Sysavik.NetViewer.Plugins.Mail
                 }
                 string passwd = SecureStringUtils.ToString(options.DestPassword);
                 AuthPOP3(options.DestUser, passwd);
-                // These are POP3 commands sent through the SMTP helper. ReadResponseSMTP then
-                // reads them as SMTP replies, so a '+OK' line is judged by the SMTP code rules.
-                SendCommandSMTP("LIST");
-                response = SendCommandSMTP("TOP 196 0");
-                SendCommandSMTP("QUIT");
+                // The headers of the newest message, up to the closing ".", show whether the test
+                // message has arrived.
+                int count = GetMessageCountPOP3(SendCommandPOP3("STAT"));
+                response = SendCommandPOP3("TOP " + count + " 0");
+                for (string line = ReadLineASCI(stream); line.TrimEnd('\r') != "."; line = ReadLineASCI(stream))
+                    response += "\n" + line;
+                SendCommandPOP3("QUIT");
             }
 
             return response;
