@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Sysavik.NetViewer.Plugins.API;
@@ -207,6 +208,11 @@ namespace Sysavik.NetViewer.Plugins.SNMP
                 ValuePluginEditor.Multiplier = value;
             }
         }
+
+        /// <summary>
+        /// The ValuePluginEditor that the host shows beside this editor in the same panel.
+        /// </summary>
+        private ValuePluginEditor ValuePluginEditor => ((Panel)Parent).Children.OfType<ValuePluginEditor>().FirstOrDefault();
 
         int Port
         {

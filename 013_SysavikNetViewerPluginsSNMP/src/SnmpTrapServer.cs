@@ -6,7 +6,6 @@ using System.Text;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using Sysavik.NetViewer.Utils;
 using Sysavik.Utils.Snmp;
 using Sysavik.Utils.Snmp.Messages;
 
@@ -155,7 +154,7 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 	        {
 	            data = new SnmpV2Message();
 	            data.Decode(_buffer, size);
-	            if (data.Pdu.Type == PduType.V2Trap)
+	            if (data.Pdu.PduType == PduType.V2Trap)
 	            {
 	                return data;
 	            }

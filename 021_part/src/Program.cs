@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Net;
 using System.Threading;
 using Sysavik.NetViewer.Plugins;
 using Sysavik.NetViewer.Plugins.API;
+using Sysavik.NetViewer.Plugins.SNMP;
+using Sysavik.NetViewer.Plugins.SnmpTrap;
 
 namespace Sysavik.NetViewer
 {
@@ -50,6 +54,10 @@ namespace Sysavik.NetViewer
         {
             int limitMs = (settings.GetIntDef("TimeoutSec", ScannerOptions.DefaultTimeoutSec) + GraceSec) * 1000;
             Plugin plugin = PluginRegistry.Find(pluginName);
+            if (plugin != null && plugin.LoadOptions(settings) is SnmpTrapOptions trap)
+            {
+                return AwaitTrap(address, trap, limitMs);
+            }
             string user = settings.GetStringDef("User", "");
             if (plugin != null && user.Length > 0)
             {
@@ -76,6 +84,41 @@ namespace Sysavik.NetViewer
             finally
             {
                 scheduler.Stop();
+            }
+        }
+
+        /// <summary>
+        /// The SNMP Trap plug-in has no scanner: its traps are awaited with the SnmpTrapServer on
+        /// the options' port, from the address, for the OID.
+        /// </summary>
+        private static ScanResult AwaitTrap(string address, SnmpTrapOptions options, int limitMs)
+        {
+            var server = new SnmpTrapServer(new IPEndPoint(IPAddress.Any, options.Port));
+            try
+            {
+                foreach (var ip in DnsCache.GetHostAddresses(ScannerUtils.GetHostFromAddress(address)))
+                {
+                    server.Add(ip.IsIPv4MappedToIPv6 ? ip.MapToIPv4() : ip, options.Oid);
+                }
+                var results = new List<SnmpTrapResult>();
+                var stopwatch = Stopwatch.StartNew();
+                while (results.Count == 0)
+                {
+                    if (stopwatch.ElapsedMilliseconds > options.TimeoutSec * 1000)
+                    {
+                        return ScanResult.Error((int)ScanErrors.Timeout, "");
+                    }
+                    Thread.Sleep(50);
+                    server.PopResults(results);
+                }
+                var value = results[0].Value;
+                return value is int || value is long
+                    ? ScanResult.Succeeded(Convert.ToInt64(value), results[0].Details)
+                    : ScanResult.Succeeded(value.ToString(), results[0].Details);
+            }
+            finally
+            {
+                server.Close();
             }
         }
 
