@@ -57,6 +57,8 @@ namespace Sysavik.NetViewer.Tests
             Assert.Equal("Running", running.StringValue);
             Assert.Equal("Service 'dotnet' is running", running.Details);
             Assert.Equal(50101, Start.Run("Service", "localhost", "ServiceName=no'such").ErrorCode);
+            // An init script that runs as no process: procps only sets kernel parameters.
+            Assert.Equal(50100, Start.Run("Service", "localhost", "ServiceName=procps").ErrorCode);
             Assert.Contains("RPC server", Start.Run("Service", "remote.invalid", "ServiceName=dotnet").Details);
         }
 

@@ -3,8 +3,8 @@ using Sysavik.NetViewer.Plugins.API;
 namespace Sysavik.NetViewer.Plugins.Memory
 {
     /// <summary>
-    /// Holds the chosen memory measure on top of the shared threshold options; values compare in KB
-    /// with LessThan unless saved otherwise.
+    /// Holds the chosen memory measure on top of the shared threshold options; values are in KB
+    /// and the first value counts unless saved otherwise.
     /// </summary>
     public class MemoryOptions : ScannerOptions
     {
