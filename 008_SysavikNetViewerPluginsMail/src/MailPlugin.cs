@@ -49,7 +49,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
 
         public override string GetSucceedKey(ScannerOptions options)
         {
-            // The key depends on the unit. Item mode reports message counts, with Min choosing the
+            // The key depends on the unit. Pieces mode reports message counts, with Delta choosing the
             // "new messages" key. Every other unit reports response time.
             if (options.Unit == MeasurementUnit.Pieces)
             {
@@ -346,7 +346,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
             stopwatch.Stop();
             long elapsed = stopwatch.ElapsedMilliseconds;
 
-            // In Item mode, a count of -1 means the protocol gave no count. SMTP never sets a
+            // In Pieces mode, a count of -1 means the protocol gave no count. SMTP never sets a
             // count, so it always takes the error branch in this mode.
             if (options.Unit == MeasurementUnit.Pieces)
             {
