@@ -49,8 +49,6 @@ namespace Sysavik.NetViewer.Plugins.SNMP.Types
 
         public int Length => bytes.Count;
 
-        public byte this[int index] => bytes[index];
-
         public void Append(byte b) => bytes.Add(b);
 
         public void Append(byte[] data) => bytes.AddRange(data);
@@ -187,11 +185,6 @@ namespace Sysavik.NetViewer.Plugins.SNMP.Types
         {
             Type = SnmpConstants.SMI_SEQUENCE;
             Contents = contents;
-        }
-
-        public Sequence(byte type, MutableByte members) : this(members.ToArray())
-        {
-            Type = type;
         }
 
         protected override byte[] EncodeContents() => Contents;
