@@ -81,12 +81,15 @@ namespace Sysavik.NetViewer.Plugins.SNMP.Security
                 return hash.ComputeHash(key.Concat(engineId).Concat(key).ToArray());
         }
 
+        // The keys of the pass phrases, made once: each takes a megabyte of hashing.
+        private byte[] authKey, privacyKey;
+
         private byte[] AuthKey(byte[] engineId) =>
-            LocalizeKey(Authentication, PasswordToKey(Authentication, Encoding.UTF8.GetBytes(AuthPassword)), engineId);
+            LocalizeKey(Authentication, authKey ??= PasswordToKey(Authentication, Encoding.UTF8.GetBytes(AuthPassword)), engineId);
 
         private byte[] PrivacyKey(byte[] engineId, int needed)
         {
-            byte[] key = LocalizeKey(Authentication, PasswordToKey(Authentication, Encoding.UTF8.GetBytes(PrivacyPassword)), engineId);
+            byte[] key = LocalizeKey(Authentication, privacyKey ??= PasswordToKey(Authentication, Encoding.UTF8.GetBytes(PrivacyPassword)), engineId);
             while (key.Length < needed)
             {
                 byte[] more;
