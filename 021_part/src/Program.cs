@@ -54,14 +54,15 @@ namespace Sysavik.NetViewer
         {
             int limitMs = (settings.GetIntDef("TimeoutSec", ScannerOptions.DefaultTimeoutSec) + GraceSec) * 1000;
             Plugin plugin = PluginRegistry.Find(pluginName);
-            if (plugin != null && plugin.LoadOptions(settings) is SnmpTrapOptions trap)
+            ScannerOptions options = plugin?.LoadOptions(settings);
+            if (options is SnmpTrapOptions trap)
             {
                 return AwaitTrap(address, trap, limitMs);
             }
             string user = settings.GetStringDef("User", "");
             if (plugin != null && user.Length > 0)
             {
-                return ScanWithLogin(plugin, address, new Login(0, user, user, settings.GetPassword("Password")), settings, limitMs);
+                return ScanWithLogin(plugin, address, new Login(0, user, user, settings.GetPassword("Password")), options, limitMs);
             }
 
             var target = new ScanTarget(address, new ScanTargetInfo(pluginName, settings));
@@ -122,12 +123,12 @@ namespace Sysavik.NetViewer
             }
         }
 
-        private static ScanResult ScanWithLogin(Plugin plugin, string address, Login login, SettingsStore settings, int limitMs)
+        private static ScanResult ScanWithLogin(Plugin plugin, string address, Login login, ScannerOptions options, int limitMs)
         {
             ScanResult result = null;
             using (var done = new ManualResetEventSlim())
             {
-                Scanner scanner = plugin.CreateScanner(address, login, null, plugin.LoadOptions(settings),
+                Scanner scanner = plugin.CreateScanner(address, login, null, options,
                     (s, r, state) => { result = r; done.Set(); }, null);
                 scanner.BeginScan();
                 var stopwatch = Stopwatch.StartNew();
