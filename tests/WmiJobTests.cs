@@ -57,8 +57,12 @@ namespace Sysavik.NetViewer.Tests
             Assert.Equal("Running", running.StringValue);
             Assert.Equal("Service 'dotnet' is running", running.Details);
             Assert.Equal(50101, Start.Run("Service", "localhost", "ServiceName=no'such").ErrorCode);
-            // An init script that runs as no process: procps only sets kernel parameters.
-            Assert.Equal(50100, Start.Run("Service", "localhost", "ServiceName=procps").ErrorCode);
+            // PostgreSQL runs as "postgres": its script's status tells that it runs.
+            var postgresql = Start.Run("Service", "localhost", "ServiceName=postgresql");
+            Assert.Equal("Running", postgresql.StringValue);
+            Assert.Equal("Service 'postgresql' is running", postgresql.Details);
+            // Mono's XSP server is installed and left stopped: no process, and status does not answer 0.
+            Assert.Equal(50100, Start.Run("Service", "localhost", "ServiceName=mono-xsp4").ErrorCode);
             Assert.Contains("RPC server", Start.Run("Service", "remote.invalid", "ServiceName=dotnet").Details);
         }
 

@@ -131,7 +131,7 @@ namespace System.Management
                 {
                     string name = Path.GetFileName(script);
                     if (name.IndexOf('.') < 0)
-                        states[name] = running.Contains(name) || running.Contains(name + "d") ? "Running" : "Stopped";
+                        states[name] = running.Contains(name) || running.Contains(name + "d") || StatusAnswers(script) ? "Running" : "Stopped";
                 }
             }
             foreach (var name in running)
@@ -145,6 +145,24 @@ namespace System.Management
                 rows.Add(row);
             }
             return rows;
+        }
+
+        // An init script's own "status" exits with 0 while its service runs.
+        private static bool StatusAnswers(string script)
+        {
+            var info = new Diagnostics.ProcessStartInfo(script, "status") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            try
+            {
+                using (var process = Diagnostics.Process.Start(info))
+                {
+                    process.WaitForExit();
+                    return process.ExitCode == 0;
+                }
+            }
+            catch (ComponentModel.Win32Exception)
+            {
+                return false;
+            }
         }
 
         // Millidegrees Celsius from /sys/class/thermal, as tenths of a kelvin.
