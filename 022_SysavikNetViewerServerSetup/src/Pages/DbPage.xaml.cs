@@ -212,8 +212,7 @@ namespace Sysavik.NetViewer.Server.Setup.Pages
 			if (combAuthentication.SelectedIndex == 1)
 			{
 				dbConfig.User = txtUser.Text.Trim();
-				// The password is trimmed, so leading or trailing spaces are never saved.
-				dbConfig.Password = pwdPassword.Password.Trim();
+				dbConfig.Password = pwdPassword.Password;
 			}
 			else
 			{
@@ -381,15 +380,13 @@ namespace Sysavik.NetViewer.Server.Setup.Pages
 						// Only the first row is used; later rows are never read.
 						while (reader.Read())
 						{
-							// The query selects three columns, so column index 3 is past the end;
-							// GetInt32/GetString throw here and the catch below turns any failure
-							// into a null Database.
+							// The query selects no fields column, so Fields stays empty.
 							Database database = new Database
 												{
 													Id = reader.GetInt32(0),
 													Name = reader.GetString(1),
 													Description = !reader.IsDBNull(2) ? reader.GetString(2) : String.Empty,
-													Fields = reader.IsDBNull(3) ? String.Empty : reader.GetString(3)
+													Fields = String.Empty
 												};
 							return database;
 						}

@@ -161,7 +161,7 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
         private void worker_DoWork(object sender, DoWorkEventArgs e) {
             // A cancel pressed before the worker thread starts skips all work; RunWorkerCompleted
             // then sees Cancelled and does nothing.
-            if (this.worker.CancellationPending) return;
+            if (this.worker.CancellationPending) { e.Cancel = true; return; }
 
             // Préparation.
             SetupSettings settings = (SetupSettings)e.Argument;
@@ -172,7 +172,7 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
             this.InitializeSetup(settings);
             this.DirReport(Strings.InitializationSucceeded, Setup.HTML_GREEN);
 
-            if (this.worker.CancellationPending) return;
+            if (this.worker.CancellationPending) { e.Cancel = true; return; }
 
             // Installation des fichiers.
             this.DirReport(Strings.InstallFilesStatus, string.Empty);
@@ -190,7 +190,7 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
             using (Data.Connection con = storage.CreateConnection()) {
                 this.DirReport(Strings.InstallFilesSucceeded, Setup.HTML_GREEN);
 
-                if (this.worker.CancellationPending) return;
+                if (this.worker.CancellationPending) { e.Cancel = true; return; }
 
                 // Ajout du compte administrateur, si nécessaire.
                 if (settings.Administrator != null) {
@@ -198,7 +198,7 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
                     System.Threading.Thread.Sleep(500);
                     this.InstallAdministrator(con, settings);
                     this.DirReport(Strings.InstallSerialNumberSucceeded, Setup.HTML_GREEN);
-                    if (this.worker.CancellationPending) return;
+                    if (this.worker.CancellationPending) { e.Cancel = true; return; }
                 }
             }
 
@@ -208,7 +208,7 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
                 System.Threading.Thread.Sleep(500);
                 ServiceController.StopService(settings.DataDir);
                 this.DirReport(Strings.StopServiceSucceeded, Setup.HTML_GREEN);
-                if (this.worker.CancellationPending) return;
+                if (this.worker.CancellationPending) { e.Cancel = true; return; }
             }
 
             // Installe puis démarre le service.
@@ -478,16 +478,16 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
                 // Remplace « "%ProgramFiles%\" » par l’emplacement de « [Program Files] ».
                 const string sStrFilePath = "%ProgramFiles%\\";
                 int i = strFilePath.IndexOf(sStrFilePath, StringComparison.OrdinalIgnoreCase);
-                // Returns when the token is missing or starts the path (index 0), so the command
-                // runs only when the token appears after some prefix.
-                if (i <= 0) return;
-                string folderProgramData = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
-                strFilePath = StringEx.Replace(strFilePath, sStrFilePath, folderProgramData + "\\");
+                // A path without the token is run as it is.
+                if (i >= 0) {
+                    string folderProgramData = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+                    strFilePath = StringEx.Replace(strFilePath, sStrFilePath, folderProgramData + "\\");
+                }
 
                 // Exécute la commande.
                 using (Process.Start(new ProcessStartInfo {
                     FileName = "cmd.exe",
-                    Arguments = "/c start \"\" " + strFilePath,
+                    Arguments = "/c start \"\" \"" + strFilePath + "\"",
                     CreateNoWindow = true,
                     UseShellExecute = false
                 })) { }

@@ -9,6 +9,12 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
     /// </summary>
     public sealed partial class FirstPage : INextUserControl {
 
+        /// <summary>
+        /// The default folders; the setup expands their environment variables.
+        /// </summary>
+        private const string DefaultDataDir = @"%ProgramData%\Sysavik\NetViewer";
+        private const string DefaultProgramDir = @"%ProgramFiles%\Sysavik\NetViewer";
+
         public event EventHandler ProceedableChanged;
 
         float INextUserControl.InitialAnimationTime {
@@ -69,19 +75,18 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
                 // Initializes the SQLite client so that the default database description below can
                 // be read.
                 Data.Storage.InitializeClient(Data.DatabaseType.SQLite);
-            } catch { /* L’erreur n’est pas critique à ce niveau, car la connexion est
-                         testée lors de l’appel de la méthode ‘OnPrepareToProceed’. */ }
-            this.databaseInfo1.Text = Data.Storage.BasicDataSet.BasicInfoText;
+                this.databaseInfo1.Text = Data.Storage.BasicDataSet.BasicInfoText;
+            } catch { /* Without the client the database description stays empty. */ }
         }
 
         void INextUserControl.OnLeaving(SetupSettings settings) {
             if (this.radioExpress.IsChecked == true) {
-                // Express takes the folders and administrator account from the values shown on
-                // this page, with SQLite and application authentication.
-                settings.DataDir = this.textBlockComputerName.Text;
+                // Express takes the default folders and the administrator account shown on this
+                // page, with SQLite and application authentication.
+                settings.DataDir = DefaultDataDir;
                 settings.CurrentDatabase.DatabaseType = DatabaseType.SQLite;
                 settings.CurrentDatabase.SQLiteFilePath = settings.GetSQLiteFilePath();
-                settings.ProgramDir = this.textBlockMachineName.Text;
+                settings.ProgramDir = DefaultProgramDir;
                 settings.ServiceUser = WindowsUser.GetCurrentUserName();
                 settings.AuthenticationMode = AuthenticationMode.Application;
                 settings.Administrator = new AdministratorInfo();
@@ -89,10 +94,10 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
                 settings.Administrator.Password = this.instanceName2.Text;
                 return;
             }
-            // Advanced mode keeps a data folder set earlier and falls back to the displayed
-            // default only when none is set.
+            // Advanced mode keeps a data folder set earlier and falls back to the default only
+            // when none is set.
             if (string.IsNullOrEmpty(settings.DataDir)) {
-                settings.DataDir = this.textBlockComputerName.Text;
+                settings.DataDir = DefaultDataDir;
             }
         }
 

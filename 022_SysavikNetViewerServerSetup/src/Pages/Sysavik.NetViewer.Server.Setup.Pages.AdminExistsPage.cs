@@ -9,47 +9,49 @@ namespace Sysavik.NetViewer.Server.Setup.Pages
 		public event EventHandler StateChanged;
 
 		
-		float IWizardPage.GetProgress()
+		float IWizardPage.GetStepIndex()
 		{
 			return 4f;
 		}
 
 		
-		void IWizardPage.OnEnter(WizardContext context)
+		void IWizardPage.OnEnter(cv state)
 		{
 		}
 
 		
-		void IWizardPage.OnLeave(WizardContext context)
+		void IWizardPage.Save(cv state)
 		{
 		}
 
 		
-		void IWizardPage.OnCancel()
+		void IWizardPage.Leave()
 		{
 		}
 
 		
-		bool IWizardPage.CanGoNext()
+		bool IWizardPage.IsValid
 		{
-			return true;
+			get
+			{
+				return true;
+			}
 		}
 
 		
-		bool IWizardPage.CanGoBack()
-		{
-			// Back is always disabled, so this page acts as the entry point of its branch.
-			return false;
-		}
-
-		
-		bool IWizardPage.CanFinish()
+		bool IWizardPage.AutoAdvance()
 		{
 			return false;
 		}
 
 		
-		IWizardPage IWizardPage.GetNextPage(WizardContext context)
+		bool IWizardPage.IsLastPage()
+		{
+			return false;
+		}
+
+		
+		IWizardPage IWizardPage.GetNextPage(cv state)
 		{
 			// A new LicensePage is built on every call, so no licence state carries over between
 			// visits.
@@ -57,10 +59,10 @@ namespace Sysavik.NetViewer.Server.Setup.Pages
 		}
 
 		
-		string IWizardPage.GetTitle()
+		string IWizardPage.GetHelpText()
 		{
-			// Which title is shown depends only on SetupInfo.IsUpdate(); an update run gets the
-			// second resource string, a fresh install the first.
+			// Which help text is shown depends only on SetupInfo.IsUpdate(); an update run gets
+			// the second resource string, a fresh install the first.
 			if (!SetupInfo.IsUpdate())
 			{
 				return StringResources.Get(-1033297036);
