@@ -42,6 +42,17 @@ namespace Sysavik.NetViewer.Tests
             Assert.Equal(20, Start.Run("External", "h", "File=" + Start.Script("sleep 3"), "TimeoutSec=1").ErrorCode);
         }
 
+        [Fact]
+        public void ExternalValueFromLongOutputAndHungProcess()
+        {
+            var result = Start.Run("External", "h", "File=" + Start.Script("head -c 200000 /dev/zero | tr '\\0' x; echo; echo value: 5"),
+                "ExtractValue=true", "ValuePrefix=value:", "TimeoutSec=3");
+            Assert.Equal(5, result.LongValue);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            Assert.Equal(20, Start.Run("External", "h", "File=" + Start.Script("echo started; sleep 8"), "ExtractValue=true", "TimeoutSec=1").ErrorCode);
+            Assert.InRange(watch.ElapsedMilliseconds, 0, 5000);
+        }
+
         private static string Folder()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());

@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 public class ExternalScanner : DnsScanner
 {
@@ -87,6 +88,9 @@ public class ExternalScanner : DnsScanner
 
                 var sw = Stopwatch.StartNew();
                 process.Start();
+                // Both streams are read while the process runs, so that a full pipe does not stall it.
+                var output = this.options.ExtractValue ? process.StandardOutput.ReadToEndAsync() : null;
+                var error = this.options.ExtractValue ? process.StandardError.ReadToEndAsync() : null;
 
                 // TimeoutSec * 1000 gives milliseconds, e.g. 5 s gives 5000 ms.
                 if (!process.WaitForExit(this.options.TimeoutSec * 1000))
@@ -94,22 +98,20 @@ public class ExternalScanner : DnsScanner
                     string content;
                     string details;
 
-                    // A hung process keeps its streams open, so on timeout ReadToEnd here can
-                    // block until the process ends.
-                    if (this.options.ExtractValue)
-                        ReadConsole(process, out content, out details);
-                    else
-                        details = "";
-
                     // Kill can throw if the process has exited in the meantime; that is ignored so
-                    // the timeout is still reported.
+                    // the timeout is still reported. Its children go too, so that the streams close.
                     try
                     {
-                        process.Kill();
+                        process.Kill(true);
                     }
                     catch
                     {
                     }
+
+                    if (this.options.ExtractValue)
+                        ReadConsole(output, error, out content, out details);
+                    else
+                        details = "";
 
                     OnError(TimeoutError, details);
                     return;
@@ -125,7 +127,7 @@ public class ExternalScanner : DnsScanner
 
                 if (this.options.ExtractValue)
                 {
-                    ReadConsole(process, out content2, out details2);
+                    ReadConsole(output, error, out content2, out details2);
                 }
                 else
                 {
@@ -155,17 +157,16 @@ public class ExternalScanner : DnsScanner
     }
 
     /// <summary>
-    /// Standard output is read to its end before standard error; a process that fills the error
-    /// pipe first can stall until it exits.
+    /// Takes what the process wrote to its standard output and standard error.
     /// </summary>
-    private void ReadConsole(Process p, out string content, out string details)
+    private void ReadConsole(Task<string> output, Task<string> errorOutput, out string content, out string details)
     {
         // Details hold the trimmed output followed by the trimmed error text, split by a newline
         // only when both are present.
-        content = p.StandardOutput.ReadToEnd().Trim();
+        content = output.Result.Trim();
         details = content;
 
-        string error = p.StandardError.ReadToEnd().Trim();
+        string error = errorOutput.Result.Trim();
 
         if (!string.IsNullOrEmpty(error))
         {
