@@ -1,8 +1,12 @@
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using Sysavik.NetViewer.Plugins.API;
+using Sysavik.NetViewer.Plugins.Mail;
 using Xunit;
 
 namespace Sysavik.NetViewer.Tests
@@ -74,6 +78,45 @@ namespace Sysavik.NetViewer.Tests
             var wrong = Start.Run("Mail", "localhost", "User=netviewer", "Password=bad", "Port=1110", "UseSSL=false");
             Assert.Contains("-ERR", wrong.Details);
             Assert.Equal(10061, Mail("Port=1", "UseSSL=false").ErrorCode);
+        }
+
+        [Fact]
+        public void ImapPasswordWithSpaceAndQuotes()
+        {
+            Assert.Equal(ResultState.Active, Start.Run("Mail", "localhost", "User=nvquote", "Password=net \"viewer\"",
+                "Protocol=IMAP", "Port=143", "UseSSL=false", "Unit=Pieces").State);
+        }
+
+        [Fact]
+        public void ServerThatClosesMidExchangeIsAnError()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            foreach (var (protocol, greeting) in new[] { ("IMAP", "* OK ready\r\n"), ("SMTP", "220 ready\r\n") })
+            {
+                var server = listener.AcceptTcpClientAsync().ContinueWith(t =>
+                {
+                    using var client = t.Result;
+                    client.GetStream().Write(Encoding.ASCII.GetBytes(greeting));
+                    client.GetStream().ReadByte();
+                });
+                var stopwatch = Stopwatch.StartNew();
+                Assert.Equal(ResultState.Inactive, Mail("Protocol=" + protocol, "Port=" + port, "UseSSL=false", "TimeoutSec=2").State);
+                Assert.InRange(stopwatch.ElapsedMilliseconds, 0, 10000);
+                server.Wait();
+            }
+            listener.Stop();
+        }
+
+        [Fact]
+        public void DestinationPortSurvivesSaveAndLoad()
+        {
+            var settings = new SettingsStore();
+            settings.Values["DestPort"] = "1110";
+            var written = new SettingsStore();
+            new MailOptions(settings).Save(written);
+            Assert.Equal(1110, new MailOptions(written).DestPort);
         }
     }
 }

@@ -162,6 +162,8 @@ namespace Sysavik.NetViewer.Plugins.Mail
 
             if (!string.IsNullOrEmpty(DestHost))
                 writer.SetString("DestHost", DestHost);
+            if (DestPort != Default_POP3_SSL_Port)
+                writer.SetInt("DestPort", DestPort);
             if (!string.IsNullOrEmpty(DestUser))
                 writer.SetString("DestUser", DestUser);
             // A null or empty password is left out, and loading then gives whatever GetPassword
@@ -370,7 +372,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
             string user = login.GetFinalUser(Address);
             string password = SecureStringUtils.ToString(login.Password);
 
-            SendCommandIMAP("a1", "LOGIN " + user + " " + password);
+            SendCommandIMAP("a1", "LOGIN " + QuoteIMAP(user) + " " + QuoteIMAP(password));
             SendCommandIMAP("a2", "select \"" + options.Folder + "\"");
             response = SendCommandIMAP("a3", "STATUS \"" + options.Folder + "\" (MESSAGES)");
             // STATUS returns "(MESSAGES n)". For example "* STATUS INBOX (MESSAGES 12)" gives 12.
@@ -399,6 +401,14 @@ namespace Sysavik.NetViewer.Plugins.Mail
                 }
             }
             return -1;
+        }
+
+        /// <summary>
+        /// An IMAP quoted string, so that spaces and quotes stay inside the argument.
+        /// </summary>
+        private static string QuoteIMAP(string value)
+        {
+            return "\"" + value.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
         }
 
         private string SendCommandIMAP(string prefix, string command)
@@ -651,9 +661,12 @@ namespace Sysavik.NetViewer.Plugins.Mail
                     int readed = stream.Read(buff, 0, buff.Length);
                     byte b = buff[0];
                     char c = (char)b;
-                    // A read of zero bytes (end of stream) ends the line just as a newline does,
-                    // so the loop cannot spin forever. The carriage return before the newline
+                    // A read of zero bytes (end of stream) ends the line just as a newline does;
+                    // with nothing read the server has closed the connection, which is an error,
+                    // so no reply loop waits forever. The carriage return before the newline
                     // stays in the returned string.
+                    if ((readed != 1) && (mstream.Length == 0))
+                        throw new IOException("The server closed the connection.");
                     if ((readed != 1) || (c == '\n'))
                     {
                         mstream.Position = 0;
