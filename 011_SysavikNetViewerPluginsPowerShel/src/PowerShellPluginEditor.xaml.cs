@@ -30,7 +30,8 @@ namespace Sysavik.NetViewer.Plugins.PowerShell
 			this.edScript.Text = opt.Script;
 			this.cbUseSSL.IsChecked = opt.UseSSL;
 			// Item order must match PowerShellAuth values, because the index is cast to and from
-			// the enum; index 0 is the local mode.
+			// the enum; index 0 is the local mode. A second Init fills the list anew.
+			this.edAuthentication.Items.Clear();
 			this.edAuthentication.Items.Add("None (Local)");
 			this.edAuthentication.Items.Add("Basic");
 			this.edAuthentication.Items.Add("Credssp");

@@ -163,6 +163,13 @@ namespace Sysavik.NetViewer.Plugins.PowerShell
 					sb.Append(value);
 					results.Add(value);
 				}
+				// A remote script keeps its own error preference, so errors that did not stop it
+				// fail the scan here.
+				if (psh.Streams.Error.Count > 0)
+				{
+					OnError(FailedToExecuteScriptError, psh.Streams.Error[0].ToString());
+					return;
+				}
 				OnCompleted(results, sb.ToString());
 			}
 		}
