@@ -83,7 +83,7 @@ namespace Sysavik.NetViewer.Plugins.SNMP
         {
             get
             {
-                if (Pdu.PduType == PduType.Response)
+                if (Pdu.PduType == PduType.Report)
                 {
                     return true;
                 }

@@ -72,7 +72,7 @@ namespace Sysavik.NetViewer.Plugins.SNMP
             }
 
             this.edPort.MinValue = 0;
-            this.edPort.MaxValue = Int16.MaxValue;
+            this.edPort.MaxValue = UInt16.MaxValue;
 
             // UpdateState is run directly because the handlers are still detached.
             UpdateState();

@@ -76,7 +76,9 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 			                     },
 			                     delegate(IPAddress ea, HashSet<string> hashset)
 			                     {
-			                     	hashset.Add(oid);
+			                     	// The receive thread reads the set under the same lock.
+			                     	lock (hashset)
+			                     		hashset.Add(oid);
 			                     	return hashset;
 			                     });
 		}
@@ -120,7 +122,10 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 					foreach (var variable in message.Pdu.Variables)
 					{
 						var id = variable.Id.ToString();
-						if (hashset.Contains(id))
+						bool registered;
+						lock (hashset)
+							registered = hashset.Contains(id);
+						if (registered)
 						{
 							AddResult(ipAddress, _port, id, variable.Value, message.Pdu.Variables);
 						}
