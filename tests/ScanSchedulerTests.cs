@@ -45,6 +45,25 @@ namespace Sysavik.NetViewer.Tests
         }
 
         [Fact]
+        public void PluginThatCannotMakeAScannerGivesAnErrorAndFreesItsSlot()
+        {
+            var scheduler = new ScanScheduler(1);
+            var target = new ScanTarget("h", new ScanTargetInfo("SNMP Trap", new SettingsStore()));
+            scheduler.Start();
+            scheduler.Enqueue(target);
+            ScanResult result = null;
+            var stopwatch = Stopwatch.StartNew();
+            while (result == null && stopwatch.ElapsedMilliseconds < 5000)
+            {
+                scheduler.TakeResults().TryGetValue(target, out result);
+                Thread.Sleep(50);
+            }
+            scheduler.Stop();
+            Assert.Equal(ResultState.Inactive, result.State);
+            Assert.Equal(0, scheduler.GetPendingCount());
+        }
+
+        [Fact]
         public void ClearPendingDropsQueuedTargets()
         {
             var scheduler = new ScanScheduler(1);

@@ -11,6 +11,8 @@ internal sealed class ScanScheduler
 {
     private volatile bool isRunning;
 
+    private volatile int generation;
+
     private volatile int maxConcurrency;
 
     private readonly Queue<ScanTarget> pending = new Queue<ScanTarget>();
@@ -118,10 +120,12 @@ internal sealed class ScanScheduler
         lock (this.syncRoot)
         {
             // A second Start call while running does nothing, so at most one worker loop is
-            // started per Start/Stop cycle.
+            // started per Start/Stop cycle. Each loop has its own generation, so a loop that has
+            // not yet seen a Stop ends once a later Start begins a new one.
             if (!this.isRunning)
             {
                 this.isRunning = true;
+                int current = ++this.generation;
                 ThreadPool.QueueUserWorkItem(state =>
                     {
                         int runningCount;
@@ -157,7 +161,7 @@ internal sealed class ScanScheduler
                                     // The flag is read under the lock on every pass, so the worker
                                     // exits soon after Stop. Scans still in running are left there
                                     // and are no longer ticked by this worker.
-                                    if (!this.isRunning)
+                                    if (!this.isRunning || this.generation != current)
                                     {
                                         return;
                                     }
@@ -188,23 +192,32 @@ internal sealed class ScanScheduler
                                 }
                                 else
                                 {
-                                    Scanner scanner = plugin.CreateScanner(
-                                        target.Host,
-                                        Login.Empty,
-                                        null,
-                                        info.GetParameters(),
-                                        this.OnScanCompleted,
-                                        target);
-                                    lock (this.syncRoot)
+                                    try
                                     {
-                                        // This runs before BeginScan. If the scan completed during
-                                        // BeginScan, OnScanCompleted would remove the entry first
-                                        // and this assignment would put a finished scanner back
-                                        // into running.
-                                        this.running[target] = scanner;
-                                    }
+                                        Scanner scanner = plugin.CreateScanner(
+                                            target.Host,
+                                            Login.Empty,
+                                            null,
+                                            info.GetParameters(),
+                                            this.OnScanCompleted,
+                                            target);
+                                        lock (this.syncRoot)
+                                        {
+                                            // This runs before BeginScan. If the scan completed during
+                                            // BeginScan, OnScanCompleted would remove the entry first
+                                            // and this assignment would put a finished scanner back
+                                            // into running.
+                                            this.running[target] = scanner;
+                                        }
 
-                                    scanner.BeginScan();
+                                        scanner.BeginScan();
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        // A plug-in that fails to make or begin its scan frees the
+                                        // slot and gives the target an error result.
+                                        this.OnScanCompleted(null, ScanResult.Error(0, ex.Message), target);
+                                    }
                                 }
                             }
 
