@@ -30,7 +30,7 @@ namespace Sysavik.NetViewer.Plugins.SSH
 
             edPort.Value = pluginOptions.Port;
             edPort.MinValue = 0;
-            edPort.MaxValue = 32767;
+            edPort.MaxValue = 65535;
             // The authentication mode is not stored. It is inferred from whether a key file path
             // is set. Index 0 is Password and 1 is Private key file, matching the item order in
             // the XAML.
@@ -63,11 +63,10 @@ namespace Sysavik.NetViewer.Plugins.SSH
             SshOptions pluginOptions = (SshOptions)options;
 
             pluginOptions.Port = edPort.Value;
-            // The path is stored untrimmed. The scanner picks key authentication whenever it is
-            // non-empty, whatever the combo shows.
-            pluginOptions.PrivateKeyFile = edPrivateKeyFile.Text;
-            // Trimming drops leading and trailing spaces from the passphrase itself.
-            pluginOptions.KeyFilePassword = SecureStringUtils.FromString(edKeyPassPhrase.Password.Trim());
+            // The path is stored untrimmed, and only for key authentication (index 1): the scanner
+            // picks key authentication whenever it is non-empty.
+            pluginOptions.PrivateKeyFile = edAuthentication.SelectedIndex == 1 ? edPrivateKeyFile.Text : "";
+            pluginOptions.KeyFilePassword = SecureStringUtils.FromString(edKeyPassPhrase.Password);
             // Only the whole text is trimmed. The scanner splits it into lines and trims each one.
             pluginOptions.Command = edCommands.Text.Trim();
             pluginOptions.ExtractValue = edMeasure.SelectedIndex == 1;
