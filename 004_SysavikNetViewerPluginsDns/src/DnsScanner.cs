@@ -53,11 +53,14 @@ namespace Sysavik.NetViewer.Plugins.Dns
                 }
                 catch (SocketException exc)
                 {
+                    // No lookup runs, so Tick must not report a timeout as well.
+                    stopwatch = null;
                     var error = GetSocketErrorCode(exc.SocketErrorCode);
                     OnError(error, exc);
                 }
                 catch (Exception exc)
                 {
+                    stopwatch = null;
                     OnError(ScanErrors.InvalidAddress, exc);
                 }
             }
