@@ -58,7 +58,7 @@ namespace Sysavik.NetViewer.Plugins.SQL
 
             // Zero is allowed because types without a port keep 0.
             edPort.MinValue = 0;
-            edPort.MaxValue = 32767;
+            edPort.MaxValue = 65535;
 
             UpdateState();
             edDbType.SelectionChanged += edDbType_SelectedNodeChanged;

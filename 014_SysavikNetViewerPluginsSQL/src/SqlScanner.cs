@@ -120,7 +120,7 @@ namespace Sysavik.NetViewer.Plugins.SQL
                         temp.Server = Host;
                         temp.Database = options.Database;
                         // The cast assumes a non-negative port; the editor keeps it between 0 and
-                        // 32767.
+                        // 65535.
                         temp.Port = (uint)(options.Port);
 
                         if (!string.IsNullOrEmpty(Login.User))

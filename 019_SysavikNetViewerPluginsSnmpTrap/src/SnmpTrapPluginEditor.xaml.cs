@@ -25,7 +25,7 @@ namespace Sysavik.NetViewer.Plugins.SnmpTrap
             edOID.Text = opt.Oid;
             Port = opt.Port;
             edPort.MinValue = 0;
-            edPort.MaxValue = 32767;
+            edPort.MaxValue = 65535;
             UpdateState();
 
             edPort.ValueChanged += edPort_ValueChanged;
