@@ -25,7 +25,7 @@ public class ArpScanner : DnsScanner
         try
         {
             // SendARP blocks until a reply or a timeout, so it runs off the calling thread.
-            ThreadPool.QueueUserWorkItem(BeginPing, ipAddresses);
+            ThreadPool.QueueUserWorkItem(SendArpRequest, ipAddresses);
         }
         catch (Exception ex)
         {
@@ -33,12 +33,12 @@ public class ArpScanner : DnsScanner
         }
     }
 
-    private void BeginPing(object? obj)
+    private void SendArpRequest(object? state)
     {
         try
         {
 
-            foreach (var ipAddress in ((IPAddress[])obj!))
+            foreach (var ipAddress in (IPAddress[])state!)
             {
                 if (ipAddress.AddressFamily == AddressFamily.InterNetwork)
                 {
@@ -58,7 +58,7 @@ public class ArpScanner : DnsScanner
                     }
                     else
                     {
-                        OnError(20, "");
+                        OnError(ScanErrors.Timeout);
                     }
 
                     // Only the first IPv4 address is tried. Returning here also skips the
