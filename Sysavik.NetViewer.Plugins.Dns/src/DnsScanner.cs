@@ -18,7 +18,7 @@ namespace Sysavik.NetViewer.Plugins.Dns
         /// Non-null only while a lookup is pending. Whichever of a callback or Tick finishes first
         /// sets it to null, so the later one stays silent.
         /// </summary>
-        private volatile Stopwatch stopwatch = null;
+        private volatile Stopwatch stopwatch;
         private readonly object locker = new object();
 
         public override void BeginScan()
@@ -55,8 +55,7 @@ namespace Sysavik.NetViewer.Plugins.Dns
                 {
                     // No lookup runs, so Tick must not report a timeout as well.
                     stopwatch = null;
-                    var error = GetSocketErrorCode(exc.SocketErrorCode);
-                    OnError(error, exc);
+                    OnError(GetSocketErrorCode(exc.SocketErrorCode), exc);
                 }
                 catch (Exception exc)
                 {
@@ -132,14 +131,11 @@ namespace Sysavik.NetViewer.Plugins.Dns
                         }
                     }
 
-                    var messageText = info.ToString();
-
-                    OnSucceeded(milliseconds, messageText);
+                    OnSucceeded(milliseconds, info.ToString());
                 }
                 catch (SocketException exc)
                 {
-                    var error = GetSocketErrorCode(exc.SocketErrorCode);
-                    OnError(error, exc);
+                    OnError(GetSocketErrorCode(exc.SocketErrorCode), exc);
                 }
                 catch (Exception exc)
                 {
@@ -173,13 +169,11 @@ namespace Sysavik.NetViewer.Plugins.Dns
                     // exception it throws is reported below.
                     DnsCache.EndGetHostAddresses(Host, res);
 
-                    var resultDescription = string.Format("Address resolved in {0} ms", milliseconds);
-                    OnSucceeded(milliseconds, resultDescription);
+                    OnSucceeded(milliseconds, string.Format("Address resolved in {0} ms", milliseconds));
                 }
                 catch (SocketException exc)
                 {
-                    var error = GetSocketErrorCode(exc.SocketErrorCode);
-                    OnError(error, exc);
+                    OnError(GetSocketErrorCode(exc.SocketErrorCode), exc);
                 }
                 catch (Exception exc)
                 {
