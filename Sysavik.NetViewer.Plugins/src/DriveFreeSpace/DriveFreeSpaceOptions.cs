@@ -3,7 +3,7 @@ using Sysavik.NetViewer.Plugins.API;
 namespace Sysavik.NetViewer.Plugins.DriveFreeSpace
 {
     /// <summary>
-    /// Options for the drive free space scanner; defaults to megabytes and a single operation.
+    /// Options for the drive free space scanner; defaults to megabytes and the minimum.
     /// </summary>
     public class DriveFreeSpaceOptions : ScannerOptions
     {

@@ -81,7 +81,7 @@ namespace Sysavik.NetViewer.Plugins.DriveFreeSpace
             List<string> fields = new List<string>(values.Count / 3);
             for (int i=0; i < values.Count; i++)
             {
-                long freeSpace = (long)Convert.ToInt64(values[i + FreeSpaceIndex]);
+                long freeSpace = Convert.ToInt64(values[i + FreeSpaceIndex]);
                 string driveLetter = Convert.ToString(values[i + DriveLetterIndex]);
                 long capacity = Convert.ToInt64(values[i + CapacityIndex]);
 
