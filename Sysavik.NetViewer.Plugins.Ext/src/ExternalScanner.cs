@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 public class ExternalScanner : DnsScanner
 {
-    private const int TimeoutError = 20;
+    private const int TimeoutError = (int)ScanErrors.Timeout;
     private const int ErroneousExitCodeError = 50001;
     private const int FailedToExecuteError = 50004;
 
@@ -122,31 +122,31 @@ public class ExternalScanner : DnsScanner
                 // The exit code is read after the wait but before output is read; output is read
                 // only when value extraction is on.
                 int exitCode = process.ExitCode;
-                string content2;
-                string details2;
+                string resultContent;
+                string resultDetails;
 
                 if (this.options.ExtractValue)
                 {
-                    ReadConsole(output, error, out content2, out details2);
+                    ReadConsole(output, error, out resultContent, out resultDetails);
                 }
                 else
                 {
-                    content2 = "";
-                    details2 = $"Command completed in {elapsedMilliseconds} ms, exit code: {exitCode}";
+                    resultContent = "";
+                    resultDetails = $"Command completed in {elapsedMilliseconds} ms, exit code: {exitCode}";
                 }
 
                 // The range is checked before success, so a matching exit code is reported as an
                 // error even when a value was read.
                 if (options.InactiveByExitCode && ScannerUtils.Between(exitCode, options.InactiveMinExitCode, options.InactiveMaxExitCode))
                 {
-                    OnError(ErroneousExitCodeError, details2);
+                    OnError(ErroneousExitCodeError, resultDetails);
                 }
                 else
                 {
                     if (this.options.ExtractValue)
-                        OnCompleted(content2, details2);
+                        OnCompleted(resultContent, resultDetails);
                     else
-                        OnSucceeded(elapsedMilliseconds, details2);
+                        OnSucceeded(elapsedMilliseconds, resultDetails);
                 }
             }
         }
