@@ -70,7 +70,7 @@ namespace Sysavik.NetViewer.Plugins.Files
         {
             if (string.IsNullOrEmpty(Address))
             {
-                OnError(21, "");
+                OnError(ScanErrors.EmptyAddress);
                 return;
             }
 
@@ -100,7 +100,7 @@ namespace Sysavik.NetViewer.Plugins.Files
                 case FilesMeasureType.TotalSize:
                     if (IsTimeOut())
                     {
-                        OnError(20, "");
+                        OnError(ScanErrors.Timeout);
                         return;
                     }
                     OnSucceeded(size, string.Format("{0} bytes in {1} files.", size, count));
@@ -112,13 +112,13 @@ namespace Sysavik.NetViewer.Plugins.Files
                         // Example: 65536 bytes in 99 ms gives msec 100 and 655360 bytes per
                         // second.
                         long msec = stopwatch.ElapsedMilliseconds + 1;
-                        long doubleVal = size * 1000 / msec;
+                        long bytesPerSecond = size * 1000 / msec;
                         // For speed, a timeout still reports a result, based on the bytes read
                         // before it hit.
                         if (msec <= options.TimeoutSec * 1000)
-                            OnSucceeded(doubleVal, string.Format("{0} bytes read from {1} files in {2} ms.", size, count, msec));
+                            OnSucceeded(bytesPerSecond, string.Format("{0} bytes read from {1} files in {2} ms.", size, count, msec));
                         else
-                            OnSucceeded(doubleVal, string.Format("{0} bytes read from {1} files until timeout.", size, count));
+                            OnSucceeded(bytesPerSecond, string.Format("{0} bytes read from {1} files until timeout.", size, count));
                     }
                     else
                     {
@@ -126,7 +126,7 @@ namespace Sysavik.NetViewer.Plugins.Files
                         // error.
                         if (IsTimeOut())
                         {
-                            OnError(20, "");
+                            OnError(ScanErrors.Timeout);
                             return;
                         }
                         OnError(FilesNotFoundError, "");
@@ -136,7 +136,7 @@ namespace Sysavik.NetViewer.Plugins.Files
                 default:
                     if (IsTimeOut())
                     {
-                        OnError(20, "");
+                        OnError(ScanErrors.Timeout);
                         return;
                     }
                     OnSucceeded(count, "");

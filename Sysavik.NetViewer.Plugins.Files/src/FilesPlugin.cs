@@ -19,8 +19,7 @@ namespace Sysavik.NetViewer.Plugins.Files
         public override Scanner CreateScanner(string address, Login login, Dictionary<string, string> attributes,
              ScannerOptions options, ScanCompletedCallback callback, object userObject)
         {
-            var optionsFS = (FilesOptions)options;
-            return new FilesScanner(address, login, optionsFS, callback, userObject);
+            return new FilesScanner(address, login, (FilesOptions)options, callback, userObject);
         }
 
         /// <summary>
