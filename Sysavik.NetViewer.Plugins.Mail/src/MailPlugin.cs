@@ -226,8 +226,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
                 }
                 catch (SocketException ex)
                 {
-                    int error = GetSocketErrorCode(ex.SocketErrorCode);
-                    OnError(error, ex);
+                    OnError(GetSocketErrorCode(ex.SocketErrorCode), ex);
                     Close();
                 }
                 catch (Exception ex)
@@ -272,8 +271,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
                 }
                 catch (SocketException ex)
                 {
-                    int error = GetSocketErrorCode(ex.SocketErrorCode);
-                    OnError(error, ex);
+                    OnError(GetSocketErrorCode(ex.SocketErrorCode), ex);
                 }
                 catch (Exception ex)
                 {
@@ -388,15 +386,15 @@ namespace Sysavik.NetViewer.Plugins.Mail
 
         private int GetMessageCountIMAP(string response)
         {
-            string senderExpression = "(MESSAGES ";
-            int beg = response.IndexOf(senderExpression, StringComparison.OrdinalIgnoreCase);
+            string countPrefix = "(MESSAGES ";
+            int beg = response.IndexOf(countPrefix, StringComparison.OrdinalIgnoreCase);
             if (beg >= 0)
             {
                 int end = response.IndexOf(')', beg);
                 if (end > 0)
                 {
                     int messageCount;
-                    if (Int32.TryParse(response.Substring(beg + senderExpression.Length, end - beg - senderExpression.Length), out messageCount))
+                    if (Int32.TryParse(response.Substring(beg + countPrefix.Length, end - beg - countPrefix.Length), out messageCount))
                         return messageCount;
                 }
             }
@@ -423,7 +421,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
             string line;
             do
             {
-                line = ReadLineASCI(stream);
+                line = ReadLineASCII(stream);
                 builder.Append(line);
                 builder.Append('\n');
             }
@@ -465,8 +463,8 @@ namespace Sysavik.NetViewer.Plugins.Mail
 
             if (options.SendEMail)
             {
-                MailAddress from = new System.Net.Mail.MailAddress(options.FromEMail, options.FromName);
-                MailAddress dest = new System.Net.Mail.MailAddress(options.DestEMail, options.DestName);
+                MailAddress from = new MailAddress(options.FromEMail, options.FromName);
+                MailAddress dest = new MailAddress(options.DestEMail, options.DestName);
 
                 SendCommandSMTP("MAIL From: <" + from.Address + ">");
                 SendCommandSMTP("RCPT To: <" + dest.Address + ">");
@@ -499,7 +497,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
                 // message has arrived.
                 int count = GetMessageCountPOP3(SendCommandPOP3("STAT"));
                 response = SendCommandPOP3("TOP " + count + " 0");
-                for (string line = ReadLineASCI(stream); line.TrimEnd('\r') != "."; line = ReadLineASCI(stream))
+                for (string line = ReadLineASCII(stream); line.TrimEnd('\r') != "."; line = ReadLineASCII(stream))
                     response += "\n" + line;
                 SendCommandPOP3("QUIT");
             }
@@ -582,7 +580,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
 
         private string ReadResponsePOP3(Stream stream)
         {
-            string response = ReadLineASCI(stream);
+            string response = ReadLineASCII(stream);
 
             // POP3 success replies start with "+OK" and the AUTH-style continuation is "+ ", so
             // any leading '+' is taken as success.
@@ -608,7 +606,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
             int result;
             do
             {
-                line = ReadLineASCI(stream);
+                line = ReadLineASCII(stream);
                 builder.Append(line);
                 builder.Append('\n');
             }
@@ -643,7 +641,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
             stream.Flush();
         }
 
-        private string ReadLineASCI(Stream stream)
+        private string ReadLineASCII(Stream stream)
         {
             string line;
 
@@ -658,16 +656,16 @@ namespace Sysavik.NetViewer.Plugins.Mail
                     // The line is read one byte at a time so that nothing after the newline is
                     // consumed from the stream. A later read then starts exactly at the next
                     // response line.
-                    int readed = stream.Read(buff, 0, buff.Length);
+                    int bytesRead = stream.Read(buff, 0, buff.Length);
                     byte b = buff[0];
                     char c = (char)b;
                     // A read of zero bytes (end of stream) ends the line just as a newline does;
                     // with nothing read the server has closed the connection, which is an error,
                     // so no reply loop waits forever. The carriage return before the newline
                     // stays in the returned string.
-                    if ((readed != 1) && (mstream.Length == 0))
+                    if ((bytesRead != 1) && (mstream.Length == 0))
                         throw new IOException("The server closed the connection.");
-                    if ((readed != 1) || (c == '\n'))
+                    if ((bytesRead != 1) || (c == '\n'))
                     {
                         mstream.Position = 0;
                         byte[] result = mstream.ToArray();
@@ -681,7 +679,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
         }
         private string ReadAsASCII(Stream stream)
         {
-            string readed;
+            string text;
 
             if (stream.CanRead)
             {
@@ -697,13 +695,13 @@ namespace Sysavik.NetViewer.Plugins.Mail
                     }
                     mstream.Position = 0;
                     byte[] result = mstream.ToArray();
-                    readed = Encoding.ASCII.GetString(result);
+                    text = Encoding.ASCII.GetString(result);
                 }
             }
             else
                 return "";
 
-            return readed;
+            return text;
         }
         private static string APOP_ComputeDigest(string password, string serverTimestamp)
         {
@@ -747,7 +745,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
         }
 
         #endregion
-        #region TickTack
+        #region Tick
 
         public override void Tick()
         {
@@ -760,7 +758,7 @@ namespace Sysavik.NetViewer.Plugins.Mail
                 {
                     if (stopwatch.ElapsedMilliseconds > Options.TimeoutSec * 1000)
                     {
-                        OnError(20, "");
+                        OnError(ScanErrors.Timeout);
                         Close();
                     }
                 }
