@@ -47,7 +47,7 @@ namespace Sysavik.NetViewer.Plugins.Memory
             switch(((MemoryOptions) Options).MemoryMeasure)
             {
                 case MemoryMeasure.Used:
-                    values.Add((object)usedPhysicalMemory);
+                    values.Add(usedPhysicalMemory);
                     break;
                 case MemoryMeasure.FreeInPercentage:
                     // Integer division truncates: 3000 free of 8000 total gives 37, not 37.5. A
@@ -62,7 +62,7 @@ namespace Sysavik.NetViewer.Plugins.Memory
                     values.Add(usedPercent);
                     break;
                 default:
-                    values.Add((object)freePhysicalMemory);
+                    values.Add(freePhysicalMemory);
                     break;
             }
 
