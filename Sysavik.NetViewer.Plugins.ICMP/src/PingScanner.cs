@@ -42,7 +42,7 @@ namespace Sysavik.NetViewer.Plugins.ICMP
         {
             if (e.Cancelled)
             {
-                OnError(20, "");
+                OnError(ScanErrors.Timeout);
             }
             else if (e.Error != null)
             {
@@ -100,8 +100,7 @@ namespace Sysavik.NetViewer.Plugins.ICMP
                 var socketException = e as SocketException;
                 if (socketException != null)
                 {
-                    int errorCode = GetSocketErrorCode(socketException.SocketErrorCode);
-                    OnError(errorCode, cause);
+                    OnError(GetSocketErrorCode(socketException.SocketErrorCode), cause);
                     return;
                 }
             }
@@ -114,7 +113,6 @@ namespace Sysavik.NetViewer.Plugins.ICMP
             {
                 try
                 {
-                    ping.Dispose();
                     ping.Dispose();
                     ping = null;
                 }
