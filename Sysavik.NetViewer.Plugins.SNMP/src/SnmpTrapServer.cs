@@ -39,7 +39,7 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 	{
 		readonly int _port;
 		
-		volatile Socket _static;
+		volatile Socket _socket;
 		
 		readonly ConcurrentDictionary<IPAddress, HashSet<string>> _entries = new ConcurrentDictionary<IPAddress, HashSet<string>>();
 		
@@ -51,15 +51,15 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 		public SnmpTrapServer(IPEndPoint localPoint)
 		{
 			_port = localPoint.Port;
-			_static = new Socket(localPoint.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
+			_socket = new Socket(localPoint.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
 			try
 			{
-				_static.Bind(localPoint);
+				_socket.Bind(localPoint);
 				BeginReceive();
 			}
 			catch
 			{
-				_static.Dispose();
+				_socket.Dispose();
 				throw;
 			}
 		}
@@ -68,13 +68,13 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 		public void Add(IPAddress ip, string oid)
 		{
 			_entries.AddOrUpdate(ip, 
-			                     delegate(IPAddress arg)
+			                     delegate(IPAddress key)
 			                     {
 			                     	var hashset = new HashSet<string>();
 			                     	hashset.Add(oid);
 			                     	return hashset;
 			                     },
-			                     delegate(IPAddress ea, HashSet<string> hashset)
+			                     delegate(IPAddress key, HashSet<string> hashset)
 			                     {
 			                     	// The receive thread reads the set under the same lock.
 			                     	lock (hashset)
@@ -86,7 +86,7 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 		
 		void BeginReceive()
 		{
-			var current = _static;
+			var current = _socket;
 			if (current == null)
 				return;
 			
@@ -106,7 +106,7 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 			EndPoint remote;
 			int size;
 			
-			var current = _static;
+			var current = _socket;
 			if (current == null)
 				return;
 			
@@ -147,15 +147,15 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 		
 		SnmpMessage CreateMessage(int size)
 		{
-	        int num = SnmpMessage.TypeCode(_buffer, size);
+	        int version = SnmpMessage.TypeCode(_buffer, size);
 	        SnmpMessage data;
-	        if (num == 0)
+	        if (version == (int)SnmpVersion.SNMPv1)
 	        {
 	            data = new SnmpV1TrapMessage();
 	            data.Decode(_buffer, size);
 	            return data;
 	        }
-	        if (num == 1)
+	        if (version == (int)SnmpVersion.SNMPv2)
 	        {
 	            data = new SnmpV2Message();
 	            data.Decode(_buffer, size);
@@ -170,11 +170,11 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 		
 		public void Close()
 		{
-			Socket current = _static;
+			Socket current = _socket;
 			if (current == null)
 				return;
 			
-			_static = null;
+			_socket = null;
 			
 			try
 			{
@@ -198,22 +198,22 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 		
 		void AddResult(IPAddress remoteIp, int localPort, string oid, ISnmpVariable value, VariableList list)
 		{
-			object value2;
+			object decodedValue;
 			if (value is ArbitraryInt)
 			{
-				value2 = ((ArbitraryInt)value).Value;
+				decodedValue = ((ArbitraryInt)value).Value;
 			}
 			else if (value is ArbitraryLong)
 			{
-				value2 = ((ArbitraryLong)value).GetValue();
+				decodedValue = ((ArbitraryLong)value).GetValue();
 			}
 			else if (value is AsnObjectId)
 			{
-				value2 = ((AsnObjectId)value).Value;
+				decodedValue = ((AsnObjectId)value).Value;
 			}
 			else
 			{
-				value2 = value;
+				decodedValue = value;
 			}
 
 			var stringBuilder = new StringBuilder();
@@ -226,7 +226,7 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 				stringBuilder.Append(variable.Value);
 			}
 			var details = stringBuilder.ToString();
-			var item = new SnmpTrapResult(remoteIp, localPort, oid, value2, details);
+			var item = new SnmpTrapResult(remoteIp, localPort, oid, decodedValue, details);
 			lock (_results)
 			{
 				_results.Add(item);

@@ -28,15 +28,15 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 
             // This is read before the OID so that the fallback below can override it.
             PduType = PduTypeFromString(loader.GetStringDef("PduType", ""));
-            string st = loader.GetStringDef("OID", "");
+            string oid = loader.GetStringDef("OID", "");
             // With no stored OID, the default identifier is queried with GetNext. GetNext returns
             // the first object after that identifier, so no exact instance suffix is needed.
-            if (String.IsNullOrEmpty(st))
+            if (String.IsNullOrEmpty(oid))
             {
-                st = "1.3.6.1.2.1.1.3";
+                oid = "1.3.6.1.2.1.1.3";
                 this.PduType = PduType.GetNext;
             }
-            this.OidList.Add(st);
+            this.OidList.Add(oid);
 
             Port = loader.GetIntDef("Port", DefaultPort);
 

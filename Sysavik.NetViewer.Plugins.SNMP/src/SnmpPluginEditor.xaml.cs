@@ -31,12 +31,12 @@ namespace Sysavik.NetViewer.Plugins.SNMP
             this.edAuthentication.SelectionChanged -= OnSelectionChanged;
             this.edPrivacy.SelectionChanged -= OnSelectionChanged;
 
-            SnmpOptions pingOptions = (SnmpOptions)options;
-            this.mibBrowser = pingOptions.MibBrowser;
+            SnmpOptions snmpOptions = (SnmpOptions)options;
+            this.mibBrowser = snmpOptions.MibBrowser;
 
             // Only the first OID is edited.
-            this.edOID.Text = pingOptions.OidList[0];
-            switch (pingOptions.Version)
+            this.edOID.Text = snmpOptions.OidList[0];
+            switch (snmpOptions.Version)
             {
                 case SnmpVersion.SNMPv1:
                     this.edVersion.SelectedIndex = 0;
@@ -51,18 +51,18 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 
             // GetBulk has no entry in the list. The setter then keeps the current selection, and
             // Apply saves Get or GetNext.
-            PduType = pingOptions.PduType;
+            PduType = snmpOptions.PduType;
 
-            this.edCommunity.Text = pingOptions.Community;
+            this.edCommunity.Text = snmpOptions.Community;
 
-            this.Port = pingOptions.Port;
-            this.edUserName.Text = pingOptions.UserName;
+            this.Port = snmpOptions.Port;
+            this.edUserName.Text = snmpOptions.UserName;
             // The combo item order must match the numeric values of AuthenticationMethod and
             // PrivacyProtocol, because the index is cast both ways here and in Apply.
-            this.edAuthentication.SelectedIndex = (int)pingOptions.Authentication;
-            this.edAuthPassword.Password = SecureStringUtils.ToString(pingOptions.AuthPassword);
-            this.edPrivacy.SelectedIndex = (int)pingOptions.Privacy;
-            this.edPrivacyPassword.Password = SecureStringUtils.ToString(pingOptions.PrivacyPassword);
+            this.edAuthentication.SelectedIndex = (int)snmpOptions.Authentication;
+            this.edAuthPassword.Password = SecureStringUtils.ToString(snmpOptions.AuthPassword);
+            this.edPrivacy.SelectedIndex = (int)snmpOptions.Privacy;
+            this.edPrivacyPassword.Password = SecureStringUtils.ToString(snmpOptions.PrivacyPassword);
 
             // In wizard mode the OID cannot be typed or browsed.
             if (options.IsWizard)
@@ -86,31 +86,31 @@ namespace Sysavik.NetViewer.Plugins.SNMP
 
         public void Apply(ScannerOptions options)
         {
-            SnmpOptions pingOptions = (SnmpOptions)options;
+            SnmpOptions snmpOptions = (SnmpOptions)options;
             // Replaces the list with the single trimmed OID from the text box.
-            pingOptions.OidList.Clear();
-            pingOptions.OidList.Add(this.edOID.Text.Trim());
+            snmpOptions.OidList.Clear();
+            snmpOptions.OidList.Add(this.edOID.Text.Trim());
             // With no version selected (index -1), the stored version is kept.
             switch (this.edVersion.SelectedIndex)
             {
                 case 0:
-                    pingOptions.Version = SnmpVersion.SNMPv1;
+                    snmpOptions.Version = SnmpVersion.SNMPv1;
                     break;
                 case 1:
-                    pingOptions.Version = SnmpVersion.SNMPv2;
+                    snmpOptions.Version = SnmpVersion.SNMPv2;
                     break;
                 case 2:
-                    pingOptions.Version = SnmpVersion.SNMPv3;
+                    snmpOptions.Version = SnmpVersion.SNMPv3;
                     break;
             }
-            pingOptions.PduType = PduType;
-            pingOptions.Community = this.edCommunity.Text.Trim();
-            pingOptions.Port = Port;
-            pingOptions.UserName = this.edUserName.Text.Trim();
-            pingOptions.Authentication = (Security.AuthenticationMethod)this.edAuthentication.SelectedIndex;
-            pingOptions.AuthPassword = SecureStringUtils.FromString(this.edAuthPassword.Password);
-            pingOptions.Privacy = (Security.PrivacyProtocol)this.edPrivacy.SelectedIndex;
-            pingOptions.PrivacyPassword = SecureStringUtils.FromString(this.edPrivacyPassword.Password);
+            snmpOptions.PduType = PduType;
+            snmpOptions.Community = this.edCommunity.Text.Trim();
+            snmpOptions.Port = Port;
+            snmpOptions.UserName = this.edUserName.Text.Trim();
+            snmpOptions.Authentication = (Security.AuthenticationMethod)this.edAuthentication.SelectedIndex;
+            snmpOptions.AuthPassword = SecureStringUtils.FromString(this.edAuthPassword.Password);
+            snmpOptions.Privacy = (Security.PrivacyProtocol)this.edPrivacy.SelectedIndex;
+            snmpOptions.PrivacyPassword = SecureStringUtils.FromString(this.edPrivacyPassword.Password);
         }
 
         void UpdateState()
