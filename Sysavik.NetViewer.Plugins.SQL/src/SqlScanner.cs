@@ -51,8 +51,7 @@ namespace Sysavik.NetViewer.Plugins.SQL
                     {
                         // Macros are expanded with the target's address, login and attributes
                         // before running.
-                        string sQuery = ScannerUtils.ReplaceMacros(options.Query, Address, Login, Attributes);
-                        cmd.CommandText = sQuery;
+                        cmd.CommandText = ScannerUtils.ReplaceMacros(options.Query, Address, Login, Attributes);
                         cmd.CommandTimeout = options.TimeoutSec;
                         object oValue = cmd.ExecuteScalar();
 
@@ -79,8 +78,8 @@ namespace Sysavik.NetViewer.Plugins.SQL
             {
                 case DatabaseType.MSSQL:
                     {
-                        SqlConnectionStringBuilder temp = new SqlConnectionStringBuilder();
-                        temp.ConnectTimeout = options.TimeoutSec;
+                        SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
+                        builder.ConnectTimeout = options.TimeoutSec;
 
                         string sHost = Host;
                         string sDataSource = options.DataSource;
@@ -95,81 +94,81 @@ namespace Sysavik.NetViewer.Plugins.SQL
                         {
                             sDataSource = sHost;
                         }
-                        temp.DataSource = sDataSource; 
+                        builder.DataSource = sDataSource; 
                         
-                        temp.InitialCatalog = options.Database;
+                        builder.InitialCatalog = options.Database;
 
                         // Without a user name, Windows authentication is used.
                         if (string.IsNullOrEmpty(Login.User))
                         {
-                            temp.IntegratedSecurity = true;
+                            builder.IntegratedSecurity = true;
                         }
                         else
                         {
-                            temp.UserID = Login.GetFinalUser(Address);
-                            temp.Password = SecureStringUtils.ToString(Login.Password);
+                            builder.UserID = Login.GetFinalUser(Address);
+                            builder.Password = SecureStringUtils.ToString(Login.Password);
                         }
 
-                        return new SqlConnection(JoinConnectionString(temp.ConnectionString, sConnectionString));
+                        return new SqlConnection(JoinConnectionString(builder.ConnectionString, sConnectionString));
                     }
 
                 case DatabaseType.MySQL:
                     {
-                        MySqlConnectionStringBuilder temp = new MySqlConnectionStringBuilder();
-                        temp.ConnectionTimeout = (uint)options.TimeoutSec;
-                        temp.Server = Host;
-                        temp.Database = options.Database;
+                        MySqlConnectionStringBuilder builder = new MySqlConnectionStringBuilder();
+                        builder.ConnectionTimeout = (uint)options.TimeoutSec;
+                        builder.Server = Host;
+                        builder.Database = options.Database;
                         // The cast assumes a non-negative port; the editor keeps it between 0 and
                         // 65535.
-                        temp.Port = (uint)(options.Port);
+                        builder.Port = (uint)(options.Port);
 
                         if (!string.IsNullOrEmpty(Login.User))
                         {
-                            temp.UserID = Login.GetFinalUser(Address);
-                            temp.Password = SecureStringUtils.ToString(Login.Password);
+                            builder.UserID = Login.GetFinalUser(Address);
+                            builder.Password = SecureStringUtils.ToString(Login.Password);
                         }
 
-                        return new MySqlConnection(JoinConnectionString(temp.ConnectionString, sConnectionString));
+                        return new MySqlConnection(JoinConnectionString(builder.ConnectionString, sConnectionString));
                     }
 
                 case DatabaseType.Oracle:
                     {
-                        OracleConnectionStringBuilder temp = new OracleConnectionStringBuilder();
-                        temp.ConnectionTimeout = options.TimeoutSec; 
+                        OracleConnectionStringBuilder builder = new OracleConnectionStringBuilder();
+                        builder.ConnectionTimeout = options.TimeoutSec; 
 
                         // A full descriptor is built so no tnsnames entry is needed; e.g. host db,
                         // port 1521, service ORCL.
-                        temp.DataSource =string.Format("(DESCRIPTION=(ADDRESS=(PROTOCOL=TCP)(HOST={0})(PORT={1}))(CONNECT_DATA=(SERVICE_NAME={2})))", Host, options.Port, options.ServiceName);
+                        builder.DataSource =string.Format("(DESCRIPTION=(ADDRESS=(PROTOCOL=TCP)(HOST={0})(PORT={1}))(CONNECT_DATA=(SERVICE_NAME={2})))", Host, options.Port, options.ServiceName);
                         if (string.IsNullOrEmpty(Login.User))
                         {
                             // A user id of "/" asks Oracle for OS authentication when no user is
                             // given.
-                            temp.UserID = "/";
+                            builder.UserID = "/";
                         }
                         else
                         {
-                            temp.UserID = Login.GetFinalUser(Address);
-                            temp.Password = SecureStringUtils.ToString(Login.Password);
+                            builder.UserID = Login.GetFinalUser(Address);
+                            builder.Password = SecureStringUtils.ToString(Login.Password);
                         }
 
-                        return new OracleConnection(JoinConnectionString(temp.ConnectionString, sConnectionString));
+                        return new OracleConnection(JoinConnectionString(builder.ConnectionString, sConnectionString));
                     }
 
                 case DatabaseType.PostgreSQL:
                     {
-                        NpgsqlConnectionStringBuilder temp = new NpgsqlConnectionStringBuilder();
-                        temp.Timeout = options.TimeoutSec;
-                        temp.Host = Host;
-                        temp.Database = options.Database;
-                        temp.Port = options.Port;
+                        NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder();
+                        builder.Timeout = options.TimeoutSec;
+                        builder.Host = Host;
+                        builder.Database = options.Database;
+                        builder.Port = options.Port;
 
                         if (!string.IsNullOrEmpty(Login.User))
                         {
-                            temp.Username = Login.GetFinalUser(Address);
-                            temp.Password = SecureStringUtils.ToString(Login.Password);
+                            builder.Username = Login.GetFinalUser(Address);
+                            builder.Password = SecureStringUtils.ToString(Login.Password);
                         }
 
-                        return new NpgsqlConnection(JoinConnectionString(temp.ConnectionString, sConnectionString));
+                        return new NpgsqlConnection(JoinConnectionString(builder.ConnectionString, sConnectionString));
                     }
 
                 // ODBC and SQLite both use the connection string alone, with no built parts.
