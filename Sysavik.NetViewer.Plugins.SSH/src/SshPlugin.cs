@@ -26,8 +26,7 @@ namespace Sysavik.NetViewer.Plugins.SSH
         {
             // The cast assumes the options came from LoadOptions above; any other ScannerOptions
             // type throws InvalidCastException.
-            SshOptions pluginOptions = (SshOptions)options;
-            return new SshScanner(address, login, attributes, pluginOptions, callback, userObject);
+            return new SshScanner(address, login, attributes, (SshOptions)options, callback, userObject);
         }
         #endregion
 

@@ -147,7 +147,7 @@ namespace Sysavik.NetViewer.Plugins.SSH
                         string expression = cmd.Trim();
                         if (!string.IsNullOrEmpty(expression))
                         {
-                            using (var sshCmd = ssh.CreateCommand(expression.Trim()))
+                            using (var sshCmd = ssh.CreateCommand(expression))
                             {
                                 sshCmd.CommandTimeout = TimeSpan.FromSeconds(options.TimeoutSec);
                                 // Only standard output is collected, and a non-zero exit status
