@@ -21,11 +21,11 @@ namespace Sysavik.NetViewer.Plugins.WMI {
             StringBuilder sb = new StringBuilder();
 
             for (int i = 0, n = values.Count; i < n; ++i) {
-                long temp;
+                long temperature;
                 string dummy;
                 var value = values[i];
 
-                if (DecodeValue(value, out temp, out dummy)) {
+                if (DecodeValue(value, out temperature, out dummy)) {
                     if (sb.Length > 0) {
                         sb.Append('\n');
                     }
@@ -35,7 +35,7 @@ namespace Sysavik.NetViewer.Plugins.WMI {
                     // in the sensor numbers.
                     sb.Append(i + 1);
                     sb.Append(": ");
-                    sb.Append(temp);
+                    sb.Append(temperature);
                     // 0xB0 is the degree sign; no unit letter follows it.
                     sb.Append((char)0xb0);
                 }
