@@ -25,20 +25,20 @@ namespace Sysavik.NetViewer.Plugins.UDP
                 //если сокет уже есть, то просто создаем для него новую передачу 
                 if (!localSockets.TryGetValue(localPoint, out socket))
                 {
-                    var udpClient = new Socket(ip.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
+                    var newSocket = new Socket(ip.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
                     try
                     {
                         // Bind and first send happen before the socket is registered, so a failure
                         // leaves no entry behind and the socket is disposed.
-                        udpClient.Bind(localPoint);
+                        newSocket.Bind(localPoint);
 
-                        socket = new SocketPackages(udpClient);
+                        socket = new SocketPackages(newSocket);
                         package = new UdpServerPacket(socket, ip, port, checkRemotePort, callback);
                         package.Send(sendBuffer);
                     }
                     catch
                     {
-                        udpClient.Dispose();
+                        newSocket.Dispose();
                         throw;
                     }
 
@@ -98,13 +98,13 @@ namespace Sysavik.NetViewer.Plugins.UDP
 
             public void Send(byte[] sendBuffer)
             {
-                EndPoint faddr = new IPEndPoint(ip, port);
+                EndPoint from = new IPEndPoint(ip, port);
                 var addr = new IPEndPoint(ip, port);
-                var udpClient = Owner.Socket;
+                var socket = Owner.Socket;
                 // Receive is posted before the send so a fast reply cannot arrive with no read
                 // pending.
-                udpClient.BeginReceiveFrom(recvBuffer, 0, recvBuffer.Length, SocketFlags.None, ref faddr, RecvCallback, null);
-                udpClient.BeginSendTo(sendBuffer, 0, sendBuffer.Length, SocketFlags.None, addr, SendCallback, null);
+                socket.BeginReceiveFrom(recvBuffer, 0, recvBuffer.Length, SocketFlags.None, ref from, RecvCallback, null);
+                socket.BeginSendTo(sendBuffer, 0, sendBuffer.Length, SocketFlags.None, addr, SendCallback, null);
             }
 
             private void SendCallback(IAsyncResult res)
@@ -131,9 +131,9 @@ namespace Sysavik.NetViewer.Plugins.UDP
                     if (Owner.Socket == null) return;
                     try
                     {
-                        EndPoint faddr = new IPEndPoint(ip, port);
-                        var recv = Owner.Socket.EndReceiveFrom(res, ref faddr);
-                        var remote = (IPEndPoint)faddr;
+                        EndPoint from = new IPEndPoint(ip, port);
+                        var length = Owner.Socket.EndReceiveFrom(res, ref from);
+                        var remote = (IPEndPoint)from;
 
                         // Copied because Cancel removes entries from the set while it is being
                         // walked.
@@ -148,7 +148,7 @@ namespace Sysavik.NetViewer.Plugins.UDP
                                 if (!package.checkRemotePort || Equals(remote.Port, package.port))
                                 {
                                     package.Cancel();
-                                    package.callback(recvBuffer, recv, remote.Port, null);
+                                    package.callback(recvBuffer, length, remote.Port, null);
                                     found = true;
                                 }
                         }
@@ -157,8 +157,8 @@ namespace Sysavik.NetViewer.Plugins.UDP
                         // replies can still arrive.
                         if (!found)
                         {
-                            faddr = new IPEndPoint(ip, port);
-                            Owner.Socket.BeginReceiveFrom(recvBuffer, 0, recvBuffer.Length, SocketFlags.None, ref faddr, RecvCallback, null);
+                            from = new IPEndPoint(ip, port);
+                            Owner.Socket.BeginReceiveFrom(recvBuffer, 0, recvBuffer.Length, SocketFlags.None, ref from, RecvCallback, null);
                         }
                     }
                     catch (Exception err)
