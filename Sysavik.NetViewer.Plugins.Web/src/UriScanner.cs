@@ -88,10 +88,10 @@ public class UriScanner : DnsScanner
 
                 using var response = client.Send(request);
                 stopwatch.Stop();
-                var timeSpan = stopwatch.ElapsedMilliseconds;
+                var elapsedMilliseconds = stopwatch.ElapsedMilliseconds;
 
                 var sb = new StringBuilder();
-                sb.AppendLine($"Connection established in {timeSpan} ms");
+                sb.AppendLine($"Connection established in {elapsedMilliseconds} ms");
                 try
                 {
                     if (response.RequestMessage != null && response.RequestMessage.RequestUri != null)
@@ -125,8 +125,8 @@ public class UriScanner : DnsScanner
                     case UriMeasureType.ContentLength:
                         // A response without a Content-Length header reports 0, the same value as
                         // an empty body.
-                        var val = response.Content.Headers.ContentLength.HasValue ? response.Content.Headers.ContentLength.Value : 0L;
-                        base.OnSucceeded(val, sb.ToString());
+                        var contentLength = response.Content.Headers.ContentLength.HasValue ? response.Content.Headers.ContentLength.Value : 0L;
+                        base.OnSucceeded(contentLength, sb.ToString());
                         break;
                     case UriMeasureType.StatusCode:
                         base.OnSucceeded((long)httpStatusCode, sb.ToString());
@@ -139,7 +139,7 @@ public class UriScanner : DnsScanner
                         break;
                     default:
                         // ConnectionTime and any unknown measure report the elapsed milliseconds.
-                        base.OnSucceeded(timeSpan, sb.ToString());
+                        base.OnSucceeded(elapsedMilliseconds, sb.ToString());
                         break;
                 }
             }
@@ -152,24 +152,23 @@ public class UriScanner : DnsScanner
         }
         catch (TaskCanceledException)
         {
-            base.OnError(20, "");
+            base.OnError(ScanErrors.Timeout);
         }
         catch (WebException wex)
         {
-            int code = API.Scanner.GetWebExceptionStatusErrorCode(wex.Status);
-            base.OnError(code, wex);
+            base.OnError(API.Scanner.GetWebExceptionStatusErrorCode(wex.Status), wex);
         }
-        catch (NotSupportedException nex)
+        catch (NotSupportedException ex)
         {
-            base.OnError(24, nex);
+            base.OnError(24, ex);
         }
-        catch (SecurityException sex)
+        catch (SecurityException ex)
         {
-            base.OnError(25, sex);
+            base.OnError(25, ex);
         }
-        catch (UriFormatException uex)
+        catch (UriFormatException ex)
         {
-            base.OnError(26, uex);
+            base.OnError(26, ex);
         }
         catch (System.Exception ex)
         {
@@ -183,7 +182,6 @@ public class UriScanner : DnsScanner
 
         var uriBuilder = new System.UriBuilder(new System.Uri(address));
         uriBuilder.Host = idn.GetAscii(uriBuilder.Host);
-        var uri = uriBuilder.Uri;
-        return uri;
+        return uriBuilder.Uri;
     }
 }
