@@ -32,7 +32,7 @@ namespace Sysavik.NetViewer.Plugins.SnmpTrap
         public override IEnumerable<IPluginEditor> GetEditors()
         {
             yield return new SnmpTrapPluginEditor();
-            yield return new Plugins.API.ValuePluginEditor();
+            yield return new ValuePluginEditor();
         }
     }
 }

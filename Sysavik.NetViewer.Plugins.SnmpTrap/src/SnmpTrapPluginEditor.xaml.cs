@@ -40,8 +40,8 @@ namespace Sysavik.NetViewer.Plugins.SnmpTrap
 
         private void UpdateState()
         {
-            // Reset is only useful when the port differs from 162, the standard trap port.
-            btReset.IsEnabled = Port != 162;
+            // Reset is only useful when the port differs from DefaultPort, the standard trap port.
+            btReset.IsEnabled = Port != SnmpTrapOptions.DefaultPort;
         }
 
         private void btMibBrowser_Click(object sender, System.EventArgs e)
@@ -75,7 +75,7 @@ namespace Sysavik.NetViewer.Plugins.SnmpTrap
         private void btReset_Click(object sender, RoutedEventArgs e)
         {
             // Reset's ValueChanged then runs UpdateState, disabling this button again.
-            edPort.Value = 162;
+            edPort.Value = SnmpTrapOptions.DefaultPort;
         }
     }
 }
