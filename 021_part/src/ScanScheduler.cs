@@ -71,8 +71,7 @@ internal sealed class ScanScheduler
         lock (this.syncRoot)
         {
             // The count includes reserved slots whose scanner has not been created yet.
-            int count = this.pending.Count + this.running.Count;
-            result = count;
+            result = this.pending.Count + this.running.Count;
         }
 
         return result;
@@ -104,9 +103,8 @@ internal sealed class ScanScheduler
         {
             // The dictionary is swapped rather than copied. The caller gets sole use of the
             // returned instance, and later results go into the new one.
-            Dictionary<ScanTarget, ScanResult> taken = this.results;
+            result = this.results;
             this.results = new Dictionary<ScanTarget, ScanResult>();
-            result = taken;
         }
 
         return result;

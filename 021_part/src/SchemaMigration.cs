@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data.Common;
 
 /// <summary>
-/// Runs the database upgrade as an ordered chain of steps. Each step is handed to mmf together with
+/// Runs the database upgrade as an ordered chain of steps. Each step is handed to RunStep together with
 /// newVer, its own key string, the step body, the connection and a second string. Steps depend on
 /// the ones before them (columns added earlier are read later, catalogue rows seeded before they
 /// are amended), so keep new steps in place and do not reorder existing ones.
@@ -11,177 +11,177 @@ using System.Data.Common;
 internal sealed class SchemaMigration : MigrationBase
 {
     /// <summary>
-    /// Every mmf call below registers and runs one step in source order. The ordering is the
+    /// Every RunStep call below registers and runs one step in source order. The ordering is the
     /// contract: moving a call changes which schema a later step sees.
     /// </summary>
     protected override void ApplySchema(MigrationContext conn, Version newVer)
     {
-        mmf(newVer, StringTable.hex(-1536181518), new MigrationBase.ActionStep(Step01), conn, StringTable.hex(-1536181521));
-        mmf(newVer, StringTable.hex(-1536181710), new MigrationBase.ActionStep(Step02), conn, StringTable.hex(-1536181713));
-        mmf(newVer, StringTable.hex(-1536181634), new MigrationBase.ActionStep(Step03), conn, StringTable.hex(-1536181654));
-        mmf(newVer, StringTable.hex(-1536181317), new MigrationBase.ActionStep(Step04), conn, StringTable.hex(-1536181321));
+        RunStep(newVer, StringTable.hex(-1536181518), new MigrationBase.ActionStep(Step01), conn, StringTable.hex(-1536181521));
+        RunStep(newVer, StringTable.hex(-1536181710), new MigrationBase.ActionStep(Step02), conn, StringTable.hex(-1536181713));
+        RunStep(newVer, StringTable.hex(-1536181634), new MigrationBase.ActionStep(Step03), conn, StringTable.hex(-1536181654));
+        RunStep(newVer, StringTable.hex(-1536181317), new MigrationBase.ActionStep(Step04), conn, StringTable.hex(-1536181321));
         // Inline steps with a single moh call behave like the StepNN methods. They are written
         // inline only because they have no other body.
-        mmf(newVer, StringTable.hex(-1536181264), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536181264), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536205428));
         }), conn, StringTable.hex(-1536181267));
-        mmf(newVer, StringTable.hex(-1536181441), new MigrationBase.ActionStep(Step05), conn, StringTable.hex(-1536181460));
-        mmf(newVer, StringTable.hex(-1536181434), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536181441), new MigrationBase.ActionStep(Step05), conn, StringTable.hex(-1536181460));
+        RunStep(newVer, StringTable.hex(-1536181434), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536205283));
         }), conn, StringTable.hex(-1536181389));
-        mmf(newVer, StringTable.hex(-1536181115), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536181115), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536204805));
         }), conn, StringTable.hex(-1536181070));
-        mmf(newVer, StringTable.hex(-1536181000), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536181000), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536208675));
         }), conn, StringTable.hex(-1536181003));
-        mmf(newVer, StringTable.hex(-1536181192), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536181192), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536208499));
         }), conn, StringTable.hex(-1536181195));
-        mmf(newVer, StringTable.hex(-1536181128), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536181128), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536208396));
         }), conn, StringTable.hex(-1536181131));
-        mmf(newVer, StringTable.hex(-1536180801), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536180801), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536208155));
         }), conn, StringTable.hex(-1536180820));
-        mmf(newVer, StringTable.hex(-1536180752), new MigrationBase.ActionStep(Step06), conn, StringTable.hex(-1536180755));
-        mmf(newVer, StringTable.hex(-1536180943), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536180752), new MigrationBase.ActionStep(Step06), conn, StringTable.hex(-1536180755));
+        RunStep(newVer, StringTable.hex(-1536180943), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536208072));
         }), conn, StringTable.hex(-1536180946));
-        mmf(newVer, StringTable.hex(-1536180875), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536180875), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536207618));
         }), conn, StringTable.hex(-1536180894));
-        mmf(newVer, StringTable.hex(-1536180567), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536180567), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536207779));
         }), conn, StringTable.hex(-1536180570));
-        mmf(newVer, StringTable.hex(-1536180490), new MigrationBase.ActionStep(Step07), conn, StringTable.hex(-1536180509));
-        mmf(newVer, StringTable.hex(-1536180685), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536180490), new MigrationBase.ActionStep(Step07), conn, StringTable.hex(-1536180509));
+        RunStep(newVer, StringTable.hex(-1536180685), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536207211));
         }), conn, StringTable.hex(-1536180704));
-        mmf(newVer, StringTable.hex(-1536180609), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536180609), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536207265));
         }), conn, StringTable.hex(-1536180628));
-        mmf(newVer, StringTable.hex(-1536180293), new MigrationBase.ActionStep(Step08), conn, StringTable.hex(-1536180312));
-        mmf(newVer, StringTable.hex(-1536180227), new MigrationBase.ActionStep(Step09), conn, StringTable.hex(-1536180246));
-        mmf(newVer, StringTable.hex(-1536180417), new MigrationBase.ActionStep(Step10), conn, StringTable.hex(-1536180436));
-        mmf(newVer, StringTable.hex(-1536180354), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536180293), new MigrationBase.ActionStep(Step08), conn, StringTable.hex(-1536180312));
+        RunStep(newVer, StringTable.hex(-1536180227), new MigrationBase.ActionStep(Step09), conn, StringTable.hex(-1536180246));
+        RunStep(newVer, StringTable.hex(-1536180417), new MigrationBase.ActionStep(Step10), conn, StringTable.hex(-1536180436));
+        RunStep(newVer, StringTable.hex(-1536180354), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536202716));
         }), conn, StringTable.hex(-1536180373));
-        mmf(newVer, StringTable.hex(-1536184131), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536184131), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536202359));
         }), conn, StringTable.hex(-1536184150));
-        mmf(newVer, StringTable.hex(-1536184069), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536184069), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536202395));
         }), conn, StringTable.hex(-1536184088));
-        mmf(newVer, StringTable.hex(-1536184263), new MigrationBase.ActionStep(Step11), conn, StringTable.hex(-1536184266));
-        mmf(newVer, StringTable.hex(-1536184197), new MigrationBase.ActionStep(Step12), conn, StringTable.hex(-1536184216));
-        mmf(newVer, StringTable.hex(-1536183875), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536184263), new MigrationBase.ActionStep(Step11), conn, StringTable.hex(-1536184266));
+        RunStep(newVer, StringTable.hex(-1536184197), new MigrationBase.ActionStep(Step12), conn, StringTable.hex(-1536184216));
+        RunStep(newVer, StringTable.hex(-1536183875), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536201895));
         }), conn, StringTable.hex(-1536183894));
-        mmf(newVer, StringTable.hex(-1536183812), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536183812), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536201714));
         }), conn, StringTable.hex(-1536183831));
-        mmf(newVer, StringTable.hex(-1536184005), new MigrationBase.ActionStep(Step13), conn, StringTable.hex(-1536184024));
-        mmf(newVer, StringTable.hex(-1536183943), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536184005), new MigrationBase.ActionStep(Step13), conn, StringTable.hex(-1536184024));
+        RunStep(newVer, StringTable.hex(-1536183943), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536201456));
         }), conn, StringTable.hex(-1536183946));
-        mmf(newVer, StringTable.hex(-1536183673), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536183673), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536201405));
         }), conn, StringTable.hex(-1536183628));
-        mmf(newVer, StringTable.hex(-1536183612), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536183612), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536200992));
         }), conn, StringTable.hex(-1536183567));
-        mmf(newVer, StringTable.hex(-1536183807), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536183807), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536201135));
         }), conn, StringTable.hex(-1536183746));
-        mmf(newVer, StringTable.hex(-1536183744), new MigrationBase.ActionStep(Step14), conn, StringTable.hex(-1536183683));
-        mmf(newVer, StringTable.hex(-1536183409), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536183744), new MigrationBase.ActionStep(Step14), conn, StringTable.hex(-1536183683));
+        RunStep(newVer, StringTable.hex(-1536183409), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536200922));
         }), conn, StringTable.hex(-1536183364));
-        mmf(newVer, StringTable.hex(-1536183357), new MigrationBase.ActionStep(Step15), conn, StringTable.hex(-1536183312));
-        mmf(newVer, StringTable.hex(-1536183545), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536183357), new MigrationBase.ActionStep(Step15), conn, StringTable.hex(-1536183312));
+        RunStep(newVer, StringTable.hex(-1536183545), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536204721));
         }), conn, StringTable.hex(-1536183500));
-        mmf(newVer, StringTable.hex(-1536183427), new MigrationBase.ActionStep(Step16), conn, StringTable.hex(-1536183446));
-        mmf(newVer, StringTable.hex(-1536183117), new MigrationBase.ActionStep(Step17), conn, StringTable.hex(-1536183136));
-        mmf(newVer, StringTable.hex(-1536183049), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536183427), new MigrationBase.ActionStep(Step16), conn, StringTable.hex(-1536183446));
+        RunStep(newVer, StringTable.hex(-1536183117), new MigrationBase.ActionStep(Step17), conn, StringTable.hex(-1536183136));
+        RunStep(newVer, StringTable.hex(-1536183049), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536204282));
         }), conn, StringTable.hex(-1536183068));
         // This step passes string.Empty as its last argument, unlike every other step. Keep it if
         // the step is moved.
-        mmf(newVer, StringTable.hex(-1536183253), new MigrationBase.ActionStep(Step18), conn, string.Empty);
-        mmf(newVer, StringTable.hex(-1536183208), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536183253), new MigrationBase.ActionStep(Step18), conn, string.Empty);
+        RunStep(newVer, StringTable.hex(-1536183208), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536203847));
         }), conn, StringTable.hex(-1536183211));
-        mmf(newVer, StringTable.hex(-1536183193), new MigrationBase.ActionStep(Step19), conn, StringTable.hex(-1536182892));
-        mmf(newVer, StringTable.hex(-1536182874), new MigrationBase.ActionStep(Step20), conn, StringTable.hex(-1536182829));
-        mmf(newVer, StringTable.hex(-1536183014), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536183193), new MigrationBase.ActionStep(Step19), conn, StringTable.hex(-1536182892));
+        RunStep(newVer, StringTable.hex(-1536182874), new MigrationBase.ActionStep(Step20), conn, StringTable.hex(-1536182829));
+        RunStep(newVer, StringTable.hex(-1536183014), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536203745));
         }), conn, StringTable.hex(-1536183017));
-        mmf(newVer, StringTable.hex(-1536182952), new MigrationBase.ActionStep(Step21), conn, StringTable.hex(-1536182955));
-        mmf(newVer, StringTable.hex(-1536182940), new MigrationBase.ActionStep(Step22), conn, StringTable.hex(-1536182639));
-        mmf(newVer, StringTable.hex(-1536182609), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536182952), new MigrationBase.ActionStep(Step21), conn, StringTable.hex(-1536182955));
+        RunStep(newVer, StringTable.hex(-1536182940), new MigrationBase.ActionStep(Step22), conn, StringTable.hex(-1536182639));
+        RunStep(newVer, StringTable.hex(-1536182609), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536203325));
         }), conn, StringTable.hex(-1536182563));
-        mmf(newVer, StringTable.hex(-1536182547), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536182547), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536203479));
         }), conn, StringTable.hex(-1536182757));
-        mmf(newVer, StringTable.hex(-1536182730), new MigrationBase.ActionStep(Step23), conn, StringTable.hex(-1536182749));
-        mmf(newVer, StringTable.hex(-1536182715), new MigrationBase.ActionStep(Step24), conn, StringTable.hex(-1536182670));
+        RunStep(newVer, StringTable.hex(-1536182730), new MigrationBase.ActionStep(Step23), conn, StringTable.hex(-1536182749));
+        RunStep(newVer, StringTable.hex(-1536182715), new MigrationBase.ActionStep(Step24), conn, StringTable.hex(-1536182670));
         // Two calls run in sequence inside one step, with no shared transaction. If the second
         // fails, the effect of the first remains.
-        mmf(newVer, StringTable.hex(-1536182342), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536182342), new MigrationBase.ActionStep((db) =>
         {
             // Runs before the moh call below, which may depend on its result.
             db.__n71597ee14e74c5159ef71043(StringTable.hex(-1536182166), StringTable.hex(-1536203199));
             db.moh(StringTable.hex(-1536202855));
         }), conn, StringTable.hex(-1536182360));
-        mmf(newVer, StringTable.hex(-1536182286), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536182286), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536202810));
         }), conn, StringTable.hex(-1536182290));
-        mmf(newVer, StringTable.hex(-1536182487), new MigrationBase.ActionStep(Step25), conn, StringTable.hex(-1536182489));
-        mmf(newVer, StringTable.hex(-1536182431), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536182487), new MigrationBase.ActionStep(Step25), conn, StringTable.hex(-1536182489));
+        RunStep(newVer, StringTable.hex(-1536182431), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536202882));
         }), conn, StringTable.hex(-1536210785));
-        mmf(newVer, StringTable.hex(-1536210782), new MigrationBase.ActionStep(Step26), conn, StringTable.hex(-1536210736));
-        mmf(newVer, StringTable.hex(-1536210920), new MigrationBase.ActionStep(SeedTypeDefinitions), conn, StringTable.hex(-1536210922));
-        mmf(newVer, StringTable.hex(-1536210852), new MigrationBase.ActionStep(AlterTables), conn, StringTable.hex(-1536210870));
+        RunStep(newVer, StringTable.hex(-1536210782), new MigrationBase.ActionStep(Step26), conn, StringTable.hex(-1536210736));
+        RunStep(newVer, StringTable.hex(-1536210920), new MigrationBase.ActionStep(SeedTypeDefinitions), conn, StringTable.hex(-1536210922));
+        RunStep(newVer, StringTable.hex(-1536210852), new MigrationBase.ActionStep(AlterTables), conn, StringTable.hex(-1536210870));
         // Runs one fixed statement and then two statements for each table name, all in one
         // transaction. Either every table is changed or, on any failure, none is. The transaction
         // is disposed without Commit, which rolls it back.
-        mmf(newVer, StringTable.hex(-1536210842), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536210842), new MigrationBase.ActionStep((db) =>
         {
-            using (var transaction = db.mof())
+            using (var transaction = db.BeginTransaction())
             {
                 db.mok(StringTable.hex(-1536197493), transaction);
                 // TableNames is re-enumerated here, so the same fixed list and order are used as
@@ -198,79 +198,79 @@ internal sealed class SchemaMigration : MigrationBase
         }), conn, StringTable.hex(-1536210540));
         // Two statements without a transaction. If the second fails, the first has still been
         // applied.
-        mmf(newVer, StringTable.hex(-1536210525), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536210525), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536197241));
             db.moh(StringTable.hex(-1536196941));
         }), conn, StringTable.hex(-1536210479));
-        mmf(newVer, StringTable.hex(-1536210460), new MigrationBase.ActionStep(Step27), conn, StringTable.hex(-1536210670));
-        mmf(newVer, StringTable.hex(-1536210653), new MigrationBase.ActionStep(Step28), conn, StringTable.hex(-1536210607));
-        mmf(newVer, StringTable.hex(-1536210589), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536210460), new MigrationBase.ActionStep(Step27), conn, StringTable.hex(-1536210670));
+        RunStep(newVer, StringTable.hex(-1536210653), new MigrationBase.ActionStep(Step28), conn, StringTable.hex(-1536210607));
+        RunStep(newVer, StringTable.hex(-1536210589), new MigrationBase.ActionStep((db) =>
         {
             db.moj(StringTable.hex(-1536200477));
         }), conn, StringTable.hex(-1536210287));
-        mmf(newVer, StringTable.hex(-1536210271), new MigrationBase.ActionStep(Step29), conn, StringTable.hex(-1536210209));
-        mmf(newVer, StringTable.hex(-1536210197), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536210271), new MigrationBase.ActionStep(Step29), conn, StringTable.hex(-1536210209));
+        RunStep(newVer, StringTable.hex(-1536210197), new MigrationBase.ActionStep((db) =>
         {
             db.mol(StringTable.hex(-1536200419), StringTable.hex(-1536200443));
         }), conn, StringTable.hex(-1536210407));
-        mmf(newVer, StringTable.hex(-1536210389), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536210389), new MigrationBase.ActionStep((db) =>
         {
             db.moj(StringTable.hex(-1536200407));
         }), conn, StringTable.hex(-1536210343));
         // Runs one statement per table, each on its own with no enclosing transaction. A failure
         // midway leaves the earlier tables changed.
-        mmf(newVer, StringTable.hex(-1536210332), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536210332), new MigrationBase.ActionStep((db) =>
         {
             foreach (var text in TableNames())
             {
                 db.moh(StringTable.hex(-1536197846) + text + StringTable.hex(-1536200026));
             }
         }), conn, StringTable.hex(-1536210030));
-        mmf(newVer, StringTable.hex(-1536210008), new MigrationBase.ActionStep(UpdateEachTable), conn, StringTable.hex(-1536210010));
-        mmf(newVer, StringTable.hex(-1536209935), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536210008), new MigrationBase.ActionStep(UpdateEachTable), conn, StringTable.hex(-1536210010));
+        RunStep(newVer, StringTable.hex(-1536209935), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536200141));
         }), conn, StringTable.hex(-1536209937));
-        mmf(newVer, StringTable.hex(-1536210124), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536210124), new MigrationBase.ActionStep((db) =>
         {
             db.moj(StringTable.hex(-1536199858));
         }), conn, StringTable.hex(-1536210142));
-        mmf(newVer, StringTable.hex(-1536210059), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536210059), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536199627));
         }), conn, StringTable.hex(-1536210077));
-        mmf(newVer, StringTable.hex(-1536209742), new MigrationBase.ActionStep(Step30), conn, StringTable.hex(-1536209760));
-        mmf(newVer, StringTable.hex(-1536209675), new MigrationBase.ActionStep(Step31), conn, StringTable.hex(-1536209693));
-        mmf(newVer, StringTable.hex(-1536209880), new MigrationBase.ActionStep(Step32), conn, StringTable.hex(-1536209882));
-        mmf(newVer, StringTable.hex(-1536209820), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536209742), new MigrationBase.ActionStep(Step30), conn, StringTable.hex(-1536209760));
+        RunStep(newVer, StringTable.hex(-1536209675), new MigrationBase.ActionStep(Step31), conn, StringTable.hex(-1536209693));
+        RunStep(newVer, StringTable.hex(-1536209880), new MigrationBase.ActionStep(Step32), conn, StringTable.hex(-1536209882));
+        RunStep(newVer, StringTable.hex(-1536209820), new MigrationBase.ActionStep((db) =>
         {
             db.moj(StringTable.hex(-1536198954));
         }), conn, StringTable.hex(-1536209518));
-        mmf(newVer, StringTable.hex(-1536209442), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536209442), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536198706));
         }), conn, StringTable.hex(-1536209460));
-        mmf(newVer, StringTable.hex(-1536209644), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536209644), new MigrationBase.ActionStep((db) =>
         {
             db.mol(StringTable.hex(-1536198887), StringTable.hex(-1536182227));
         }), conn, StringTable.hex(-1536209662));
-        mmf(newVer, StringTable.hex(-1536209600), new MigrationBase.ActionStep(Step33), conn, StringTable.hex(-1536209538));
-        mmf(newVer, StringTable.hex(-1536209220), new MigrationBase.ActionStep(Step34), conn, StringTable.hex(-1536209238));
-        mmf(newVer, StringTable.hex(-1536209165), new MigrationBase.ActionStep(Step35), conn, StringTable.hex(-1536209183));
-        mmf(newVer, StringTable.hex(-1536209365), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536209600), new MigrationBase.ActionStep(Step33), conn, StringTable.hex(-1536209538));
+        RunStep(newVer, StringTable.hex(-1536209220), new MigrationBase.ActionStep(Step34), conn, StringTable.hex(-1536209238));
+        RunStep(newVer, StringTable.hex(-1536209165), new MigrationBase.ActionStep(Step35), conn, StringTable.hex(-1536209183));
+        RunStep(newVer, StringTable.hex(-1536209365), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536227100));
         }), conn, StringTable.hex(-1536209319));
         // Copies a name-by-key mapping from one query into an update, all in one transaction.
-        mmf(newVer, StringTable.hex(-1536209302), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536209302), new MigrationBase.ActionStep((db) =>
         {
-            using (var transaction = db.mof())
+            using (var transaction = db.BeginTransaction())
             {
                 // Holds only one name per integer key. Duplicate keys from the reader are dropped,
                 // keeping the first row read, so the result depends on the query's row order.
                 var names = new Dictionary<int, string>();
-                using (SqlStatement statement = db.mog(transaction))
+                using (SqlStatement statement = db.CreateStatement(transaction))
                 {
                     statement.__n88d3d9e032d90c384cad8528(StringTable.hex(-1536227295));
                     using (var reader = statement.mzf())
@@ -291,7 +291,7 @@ internal sealed class SchemaMigration : MigrationBase
                 }
                 // The reader above is fully disposed before this second statement opens on the
                 // same transaction. Some providers allow only one open reader per connection.
-                using (var statement = db.mog(transaction))
+                using (var statement = db.CreateStatement(transaction))
                 {
                     statement.__n88d3d9e032d90c384cad8528(StringTable.hex(-1536227220));
                     // The value parameter is sized 255. Longer names are sent as the provider
@@ -311,23 +311,23 @@ internal sealed class SchemaMigration : MigrationBase
                 transaction.Commit();
             }
         }), conn, StringTable.hex(-1536209000));
-        mmf(newVer, StringTable.hex(-1536208982), new MigrationBase.ActionStep(Step36), conn, StringTable.hex(-1536208985));
-        mmf(newVer, StringTable.hex(-1536208906), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536208982), new MigrationBase.ActionStep(Step36), conn, StringTable.hex(-1536208985));
+        RunStep(newVer, StringTable.hex(-1536208906), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536226803));
         }), conn, StringTable.hex(-1536208925));
-        mmf(newVer, StringTable.hex(-1536209102), new MigrationBase.ActionStep(AddTypeDefinition), conn, StringTable.hex(-1536209120));
-        mmf(newVer, StringTable.hex(-1536209027), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536209102), new MigrationBase.ActionStep(AddTypeDefinition), conn, StringTable.hex(-1536209120));
+        RunStep(newVer, StringTable.hex(-1536209027), new MigrationBase.ActionStep((db) =>
         {
             // Moves a renamed column for one table and registers it in the field catalogue at
             // position 1. MigrateColumn returns early if the column is already there, so rerunning
             // is harmless.
             MigrateColumn(db, StringTable.hex(-1536181769), StringTable.hex(-1536226316), StringTable.hex(-1536226336), StringTable.hex(-1536172071), StringTable.hex(-1536172076), StringTable.hex(-1536197940), 1);
         }), conn, StringTable.hex(-1536209044));
-        mmf(newVer, StringTable.hex(-1536212816), new MigrationBase.ActionStep(MigrateColumnStep), conn, StringTable.hex(-1536212817));
+        RunStep(newVer, StringTable.hex(-1536212816), new MigrationBase.ActionStep(MigrateColumnStep), conn, StringTable.hex(-1536212817));
         // Tries moj first. Any exception from it, of any type, makes the step fall back to moh
         // with a different statement. The first statement's failure is never reported.
-        mmf(newVer, StringTable.hex(-1536212757), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536212757), new MigrationBase.ActionStep((db) =>
         {
             try
             {
@@ -338,84 +338,84 @@ internal sealed class SchemaMigration : MigrationBase
                 db.moh(StringTable.hex(-1536225861));
             }
         }), conn, StringTable.hex(-1536212966));
-        mmf(newVer, StringTable.hex(-1536212943), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536212943), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536225938));
         }), conn, StringTable.hex(-1536212960));
-        mmf(newVer, StringTable.hex(-1536212866), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536212866), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536225734));
         }), conn, StringTable.hex(-1536212883));
-        mmf(newVer, StringTable.hex(-1536212546), new MigrationBase.ActionStep(Step37), conn, StringTable.hex(-1536212563));
-        mmf(newVer, StringTable.hex(-1536212481), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536212546), new MigrationBase.ActionStep(Step37), conn, StringTable.hex(-1536212563));
+        RunStep(newVer, StringTable.hex(-1536212481), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536225457));
         }), conn, StringTable.hex(-1536212498));
-        mmf(newVer, StringTable.hex(-1536212676), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536212676), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536229143));
         }), conn, StringTable.hex(-1536212693));
-        mmf(newVer, StringTable.hex(-1536212669), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536212669), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536228979));
         }), conn, StringTable.hex(-1536212622));
-        mmf(newVer, StringTable.hex(-1536212337), new MigrationBase.ActionStep(Step38), conn, StringTable.hex(-1536212290));
-        mmf(newVer, StringTable.hex(-1536212288), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536212337), new MigrationBase.ActionStep(Step38), conn, StringTable.hex(-1536212290));
+        RunStep(newVer, StringTable.hex(-1536212288), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536228757));
         }), conn, StringTable.hex(-1536212225));
-        mmf(newVer, StringTable.hex(-1536212465), new MigrationBase.ActionStep(RunStatementBatch), conn, StringTable.hex(-1536212418));
-        mmf(newVer, StringTable.hex(-1536212407), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536212465), new MigrationBase.ActionStep(RunStatementBatch), conn, StringTable.hex(-1536212418));
+        RunStep(newVer, StringTable.hex(-1536212407), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536218565));
         }), conn, StringTable.hex(-1536212360));
-        mmf(newVer, StringTable.hex(-1536212065), new MigrationBase.ActionStep(Step39), conn, StringTable.hex(-1536212082));
-        mmf(newVer, StringTable.hex(-1536212008), new MigrationBase.ActionStep(Step40), conn, StringTable.hex(-1536212009));
-        mmf(newVer, StringTable.hex(-1536212200), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536212065), new MigrationBase.ActionStep(Step39), conn, StringTable.hex(-1536212082));
+        RunStep(newVer, StringTable.hex(-1536212008), new MigrationBase.ActionStep(Step40), conn, StringTable.hex(-1536212009));
+        RunStep(newVer, StringTable.hex(-1536212200), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536217461));
         }), conn, StringTable.hex(-1536212201));
-        mmf(newVer, StringTable.hex(-1536212133), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536212133), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536217356));
         }), conn, StringTable.hex(-1536212150));
-        mmf(newVer, StringTable.hex(-1536211810), new MigrationBase.ActionStep(Step41), conn, StringTable.hex(-1536211827));
-        mmf(newVer, StringTable.hex(-1536211756), new MigrationBase.ActionStep(Step42), conn, StringTable.hex(-1536211773));
-        mmf(newVer, StringTable.hex(-1536211941), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536211810), new MigrationBase.ActionStep(Step41), conn, StringTable.hex(-1536211827));
+        RunStep(newVer, StringTable.hex(-1536211756), new MigrationBase.ActionStep(Step42), conn, StringTable.hex(-1536211773));
+        RunStep(newVer, StringTable.hex(-1536211941), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536220958));
         }), conn, StringTable.hex(-1536211958));
-        mmf(newVer, StringTable.hex(-1536211931), new MigrationBase.ActionStep(Step43), conn, StringTable.hex(-1536211884));
-        mmf(newVer, StringTable.hex(-1536211859), new MigrationBase.ActionStep(Step44), conn, StringTable.hex(-1536211556));
-        mmf(newVer, StringTable.hex(-1536211544), new MigrationBase.ActionStep(Step45), conn, StringTable.hex(-1536211545));
-        mmf(newVer, StringTable.hex(-1536211457), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536211931), new MigrationBase.ActionStep(Step43), conn, StringTable.hex(-1536211884));
+        RunStep(newVer, StringTable.hex(-1536211859), new MigrationBase.ActionStep(Step44), conn, StringTable.hex(-1536211556));
+        RunStep(newVer, StringTable.hex(-1536211544), new MigrationBase.ActionStep(Step45), conn, StringTable.hex(-1536211545));
+        RunStep(newVer, StringTable.hex(-1536211457), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536220636));
         }), conn, StringTable.hex(-1536211474));
-        mmf(newVer, StringTable.hex(-1536211706), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536211706), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536220398));
         }), conn, StringTable.hex(-1536211659));
-        mmf(newVer, StringTable.hex(-1536211636), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536211636), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536220063));
         }), conn, StringTable.hex(-1536211589));
-        mmf(newVer, StringTable.hex(-1536211325), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536211325), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536219856));
         }), conn, StringTable.hex(-1536211278));
-        mmf(newVer, StringTable.hex(-1536211263), new MigrationBase.ActionStep(Step46), conn, StringTable.hex(-1536211216));
-        mmf(newVer, StringTable.hex(-1536211450), new MigrationBase.ActionStep(Step47), conn, StringTable.hex(-1536211403));
-        mmf(newVer, StringTable.hex(-1536211334), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536211263), new MigrationBase.ActionStep(Step46), conn, StringTable.hex(-1536211216));
+        RunStep(newVer, StringTable.hex(-1536211450), new MigrationBase.ActionStep(Step47), conn, StringTable.hex(-1536211403));
+        RunStep(newVer, StringTable.hex(-1536211334), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536214955));
         }), conn, StringTable.hex(-1536211351));
-        mmf(newVer, StringTable.hex(-1536211018), new MigrationBase.ActionStep(Step48), conn, StringTable.hex(-1536211035));
+        RunStep(newVer, StringTable.hex(-1536211018), new MigrationBase.ActionStep(Step48), conn, StringTable.hex(-1536211035));
         // All six statements share one transaction, so their order matters within it: later
         // statements see the effects of earlier ones before commit.
-        mmf(newVer, StringTable.hex(-1536210954), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536210954), new MigrationBase.ActionStep((db) =>
         {
-            using (var transaction = db.mof())
+            using (var transaction = db.BeginTransaction())
             {
                 db.__nd3a262e38490bfa420023ea9(StringTable.hex(-1536214385), StringTable.hex(-1536214358), transaction);
                 db.moi(StringTable.hex(-1536214327), transaction);
@@ -430,9 +430,9 @@ internal sealed class SchemaMigration : MigrationBase
         }), conn, StringTable.hex(-1536210973));
         // Adds a field row for type table entry -1536172260 at position 8 in the same transaction
         // as the two preceding statements.
-        mmf(newVer, StringTable.hex(-1536211166), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536211166), new MigrationBase.ActionStep((db) =>
         {
-            using (var transaction = db.mof())
+            using (var transaction = db.BeginTransaction())
             {
                 db.moi(StringTable.hex(-1536214217), transaction);
                 db.mok(StringTable.hex(-1536214164), transaction);
@@ -445,11 +445,11 @@ internal sealed class SchemaMigration : MigrationBase
         }), conn, StringTable.hex(-1536211105));
         // Any failure in this step is swallowed, including one from Commit. The upgrade then
         // continues as if the step had succeeded, and the transaction is rolled back on dispose.
-        mmf(newVer, StringTable.hex(-1536211098), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536211098), new MigrationBase.ActionStep((db) =>
         {
             try
             {
-                using (var transaction = db.mof())
+                using (var transaction = db.BeginTransaction())
                 {
                     db.__n4decb1095fd74df803cada76(StringTable.hex(-1536226541), StringTable.hex(-1536213805), StringTable.hex(-1536213824), StringTable.hex(-1536213773), transaction);
                     transaction.Commit();
@@ -459,16 +459,16 @@ internal sealed class SchemaMigration : MigrationBase
             {
             }
         }), conn, StringTable.hex(-1536206701));
-        mmf(newVer, StringTable.hex(-1536206628), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536206628), new MigrationBase.ActionStep((db) =>
         {
             db.moh(StringTable.hex(-1536213778));
         }), conn, StringTable.hex(-1536206646));
-        mmf(newVer, StringTable.hex(-1536206824), new MigrationBase.ActionStep(Step49), conn, StringTable.hex(-1536206826));
+        RunStep(newVer, StringTable.hex(-1536206824), new MigrationBase.ActionStep(Step49), conn, StringTable.hex(-1536206826));
         // Recreates a fixed set of views. Several view names appear more than once with different
         // definitions, and they run in this order, so a later call on the same view works from
         // what the earlier one left. Each CreateView call commits on its own, so a failure leaves
         // the earlier views done.
-        mmf(newVer, StringTable.hex(-1536206813), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536206813), new MigrationBase.ActionStep((db) =>
         {
             CreateView(db, StringTable.hex(-1536213732), StringTable.hex(-1536213755), false);
             CreateView(db, StringTable.hex(-1536166066), StringTable.hex(-1536213709), false);
@@ -493,14 +493,14 @@ internal sealed class SchemaMigration : MigrationBase
             CreateView(db, StringTable.hex(-1536213381), StringTable.hex(-1536213673), false);
             CreateView(db, StringTable.hex(-1536213398), StringTable.hex(-1536213673), false);
         }), conn, StringTable.hex(-1536206768));
-        mmf(newVer, StringTable.hex(-1536206730), new MigrationBase.ActionStep(Step50), conn, StringTable.hex(-1536206748));
-        mmf(newVer, StringTable.hex(-1536206411), new MigrationBase.ActionStep(InsertDefaultValues), conn, StringTable.hex(-1536206429));
+        RunStep(newVer, StringTable.hex(-1536206730), new MigrationBase.ActionStep(Step50), conn, StringTable.hex(-1536206748));
+        RunStep(newVer, StringTable.hex(-1536206411), new MigrationBase.ActionStep(InsertDefaultValues), conn, StringTable.hex(-1536206429));
         // Inserts three key/value settings rows through one reused statement in one transaction.
-        mmf(newVer, StringTable.hex(-1536206347), new MigrationBase.ActionStep((db) =>
+        RunStep(newVer, StringTable.hex(-1536206347), new MigrationBase.ActionStep((db) =>
         {
-            using (var transaction = db.mof())
+            using (var transaction = db.BeginTransaction())
             {
-                using (SqlStatement statement = db.mog(transaction))
+                using (SqlStatement statement = db.CreateStatement(transaction))
                 {
                     statement.__n88d3d9e032d90c384cad8528(StringTable.hex(-1536215624));
                     var keyParam = statement.__nef3a3050df745ffbf7bece47();
@@ -974,10 +974,10 @@ internal sealed class SchemaMigration : MigrationBase
     /// </summary>
     private void AddTypeDefinition(MigrationContext db)
     {
-        using (var transaction = db.mof())
+        using (var transaction = db.BeginTransaction())
         {
             int value;
-            using (var statement = db.mog(transaction))
+            using (var statement = db.CreateStatement(transaction))
             {
                 statement.__n88d3d9e032d90c384cad8528(StringTable.hex(-1536226692));
                 // Convert.ToInt32 throws on DBNull, so the query must return a row. A null result
@@ -986,7 +986,7 @@ internal sealed class SchemaMigration : MigrationBase
             }
             // Runs with the new id before the type row that uses it is inserted. The order inside
             // the transaction must stay this way.
-            using (var statement = db.mog(transaction))
+            using (var statement = db.CreateStatement(transaction))
             {
                 statement.__n88d3d9e032d90c384cad8528(StringTable.hex(-1536226373));
                 statement.mzh(value);
@@ -1250,9 +1250,9 @@ internal sealed class SchemaMigration : MigrationBase
     /// </summary>
     private void InsertDefaultValues(MigrationContext db)
     {
-        using (var transaction = db.mof())
+        using (var transaction = db.BeginTransaction())
         {
-            using (var statement = db.mog(transaction))
+            using (var statement = db.CreateStatement(transaction))
             {
                 statement.__n88d3d9e032d90c384cad8528(StringTable.hex(-1536216917));
                 var keyParam = statement.__nef3a3050df745ffbf7bece47();
