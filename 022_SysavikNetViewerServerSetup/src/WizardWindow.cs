@@ -43,30 +43,30 @@ namespace Sysavik.NetViewer.Server.Setup
 
 		public void Initialize(string inputDir)
 		{
-			bool flag;
+			bool installed;
 			this.state.adx = inputDir;
 			try
 			{
 				// Any failure other than a missing file or directory still counts as an existing
 				// installation, so the wizard chooses uninstall.
 				this.state.aep(this.state.aeg());
-				flag = true;
+				installed = true;
 			}
 			catch (FileNotFoundException)
 			{
-				flag = false;
+				installed = false;
 			}
 			catch (DirectoryNotFoundException)
 			{
-				flag = false;
+				installed = false;
 			}
 			catch (Exception)
 			{
-				flag = true;
+				installed = true;
 			}
 			// Install or uninstall is decided once here. Navigation and step numbering below
 			// depend on it.
-			this.command = (flag ? WizardWindow.WizardCommand.Uninstall : WizardWindow.WizardCommand.Install);
+			this.command = (installed ? WizardWindow.WizardCommand.Uninstall : WizardWindow.WizardCommand.Install);
 			if (this.command == WizardWindow.WizardCommand.Install)
 			{
 				// This step is added only when installing, so the uninstall step list is one entry
@@ -147,7 +147,7 @@ namespace Sysavik.NetViewer.Server.Setup
 			{
 				this.Navigate(this.currentPage.GetNextPage(this.state));
 			}
-			float num = this.currentPage.GetStepIndex();
+			float stepIndex = this.currentPage.GetStepIndex();
 			if (this.command == WizardWindow.WizardCommand.Uninstall)
 			{
 				// Page step indexes are counted on the install list. In uninstall every page
@@ -155,10 +155,10 @@ namespace Sysavik.NetViewer.Server.Setup
 				// returning 5 shows as step 4.
 				if (!(this.currentPage is FirstPage))
 				{
-					num -= 1f;
+					stepIndex -= 1f;
 				}
 			}
-			this.stepsControl.avw(num);
+			this.stepsControl.avw(stepIndex);
 		}
 
 		private void BackButton_Click(object sender, RoutedEventArgs e)

@@ -44,7 +44,7 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
         /// Static, so the checkbox choice outlives this page instance and seeds the checkbox the
         /// next time a FinishPage is shown.
         /// </summary>
-        private static bool s_createShortcut = true;
+        private static bool s_launchApplication = true;
 
         public event EventHandler ProceedableChanged;
 
@@ -92,7 +92,7 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
         void INextUserControl.OnShowed(SetupSettings settings) {
             this.logFileName = settings.GetLogFilePath();
 
-            this.chk_startService.IsChecked = s_createShortcut;
+            this.chk_startService.IsChecked = s_launchApplication;
             // Checked and Unchecked share one handler that reads the current state, so both
             // transitions keep the static flag in step.
             this.chk_startService.Checked += this.chk_startService_Checked;
@@ -119,7 +119,7 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
         }
 
         private void chk_startService_Checked(object sender, RoutedEventArgs e) {
-            s_createShortcut = this.chk_startService.IsChecked == true;
+            s_launchApplication = this.chk_startService.IsChecked == true;
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace Sysavik.NetViewer.Server.Setup.Pages {
         /// checkbox decides whether the application is launched.
         /// </summary>
         void INextUserControl.OnLeaving(SetupSettings settings) {
-            if (s_createShortcut) {
+            if (s_launchApplication) {
                 string programDir = settings.ProgramDir.Replace("", "").Replace("", "");
                 string arguments = "" + programDir + "";
                 // The administrator's user name is passed on only in application mode, and only
